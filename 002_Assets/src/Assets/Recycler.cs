@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Recycler : MonoBehaviour 
+{
+	public bool showIntertitialOnLeave;
+	
+	public void OnTargetLost()
+	{
+		if(showIntertitialOnLeave)
+		{
+			AdmobWrapper.ShowIntertitial();
+		}
+	}	
+}

@@ -1,0 +1,12 @@
+public class ConditionSentToNpc : QuestCondition {
+    
+    public override bool IsFulfilled() {
+        
+        SaveData data = Game.GetSaveData();
+        if (Game.GetMenuController().GetPopup() != null) {
+            return false;
+        }
+
+        return TeldeTia.GetIntArraySum(data.npcMatchedAnimalsCount) > 0;
+    }
+}

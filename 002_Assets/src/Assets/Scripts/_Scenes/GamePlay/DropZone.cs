@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DropZone : MonoBehaviour {
+	public DropZoneType dropZoneType;
+	public AnimalTargetType[] allowedTypes;
+}

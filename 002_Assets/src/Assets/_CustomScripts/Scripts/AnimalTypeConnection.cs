@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AnimalTypeConnection : MonoBehaviour {
+	
+	public AnimalType animalType;
+
+}

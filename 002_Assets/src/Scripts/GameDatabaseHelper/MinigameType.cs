@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum MinigameType{
+	PlayOutdoor,
+	Stroke,
+	Inspection,
+	NpcMatching
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum PopupBehavior {
+	SkipIfAlreadyPresent,
+	ReopenIfAlreadyPresent,
+	CloseIfAlreadyPresent
+}
