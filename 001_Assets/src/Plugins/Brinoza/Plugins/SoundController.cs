@@ -46,7 +46,7 @@ public class SoundPlayer : MonoBehaviour
 	void Start()
 	{
 		audioSource = GetComponent<AudioSource>();
-		clips = new List<AudioClipEx>[22];
+		clips = new List<AudioClipEx>[Enum.GetValues(typeof(ESound)).Length];
 		foreach (Sound sound in sounds)
 		{
 			int index = (int)sound.name;

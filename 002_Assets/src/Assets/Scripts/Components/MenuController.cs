@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Store;
 
 
 public class MenuController : MonoBehaviour
@@ -35,7 +36,7 @@ public class MenuController : MonoBehaviour
         musicTheme = GetComponent<MusicTheme>();
 
         ShowMainMenu();
-		menuCamera.Activate(FixedCameraTransition.Cut);
+		menuCamera.Activate(FixedCameraTransition.NoFade);
         
 
         gameObject.AddComponent<AndroidBackButton>();
@@ -103,7 +104,7 @@ public class MenuController : MonoBehaviour
         
         CrossPromoWrapper.Show(false);
         CameraControl.GetInstance().SkipFade();
-        menuCamera.Deactivate(FixedCameraTransition.Slide);
+        menuCamera.Deactivate(FixedCameraTransition.Fade);
 
         TeldeTia.SetActiveRecursively(uiMenu, false);
         TeldeTia.SetActiveRecursively(uiIngame, true);
@@ -118,7 +119,7 @@ public class MenuController : MonoBehaviour
     {
         isIngame = false;
         CameraControl.GetInstance().SkipFade();
-        menuCamera.Activate(FixedCameraTransition.Slide);
+        menuCamera.Activate(FixedCameraTransition.Fade);
 
         TeldeTia.SetActiveRecursively(uiMenu, true);
         TeldeTia.SetActiveRecursively(uiIngame, false);

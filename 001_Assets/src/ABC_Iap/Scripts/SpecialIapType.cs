@@ -1,0 +1,6 @@
+// the names are the product ids
+public enum SpecialIapType
+{
+    adsFree,
+    fullVersionUpgrade
+}

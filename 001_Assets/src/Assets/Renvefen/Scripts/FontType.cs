@@ -1,0 +1,6 @@
+public enum FontType
+{
+	standard,
+	bold,
+	counter
+}

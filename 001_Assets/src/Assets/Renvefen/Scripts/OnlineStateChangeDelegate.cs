@@ -1,0 +1,1 @@
+public delegate void OnlineStateChangeDelegate(bool _online);

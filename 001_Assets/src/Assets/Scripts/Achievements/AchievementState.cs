@@ -1,0 +1,6 @@
+public enum AchievementState
+{
+    Default,
+    Fulfilled,
+    Completed
+}

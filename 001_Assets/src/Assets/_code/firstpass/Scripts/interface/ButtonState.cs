@@ -1,0 +1,6 @@
+public enum ButtonState
+{
+    Idle,
+    Pressed,
+    Disabled
+}

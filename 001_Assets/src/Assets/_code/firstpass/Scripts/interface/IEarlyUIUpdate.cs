@@ -1,0 +1,4 @@
+public interface IEarlyUIUpdate
+{
+    void EarlyUIUpdate();
+}

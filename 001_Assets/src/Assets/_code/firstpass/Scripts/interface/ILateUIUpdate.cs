@@ -1,0 +1,4 @@
+public interface ILateUIUpdate
+{
+    void LateUIUpdate();
+}

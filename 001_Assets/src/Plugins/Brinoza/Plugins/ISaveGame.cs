@@ -1,0 +1,4 @@
+// marks a class that SaveGameManager writes and loads as xml
+public interface ISaveGame
+{
+}

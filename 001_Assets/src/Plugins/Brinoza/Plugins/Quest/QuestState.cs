@@ -1,0 +1,8 @@
+public enum QuestState
+{
+	None = 0,
+	New,
+	Starting,
+	InProgress,
+	Finished
+}

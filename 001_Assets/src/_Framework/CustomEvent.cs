@@ -1,0 +1,4 @@
+// events dispatched by ui elements to their event listeners
+public enum CustomEvent {
+  ButtonClick
+}
