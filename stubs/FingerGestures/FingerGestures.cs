@@ -29,10 +29,12 @@ public class FingerGestures : MonoBehaviour {
     const float dragThreshold = 8f;
     const float swipeMinDistance = 50f;
     const float swipeMinVelocity = 200f;
+    // a swipe is a flick: the finger lifts while still moving; one that rested on its target (a drag and drop) is no swipe
+    const float swipeMaxRest = 0.3f;
 
     class Finger {
         public Vector2 start, pos;
-        public float startTime;
+        public float startTime, moveTime;
         public bool dragging, pinched;
     }
 
@@ -56,11 +58,12 @@ public class FingerGestures : MonoBehaviour {
         foreach (KeyValuePair<int, Vector2> kv in now) {
             Finger f;
             if (!fingers.TryGetValue(kv.Key, out f)) {
-                fingers[kv.Key] = new Finger { start = kv.Value, pos = kv.Value, startTime = Time.realtimeSinceStartup };
+                fingers[kv.Key] = new Finger { start = kv.Value, pos = kv.Value, startTime = Time.realtimeSinceStartup, moveTime = Time.realtimeSinceStartup };
                 OnFingerDown?.Invoke(kv.Key, kv.Value);
             } else if (kv.Value != f.pos) {
                 Vector2 delta = kv.Value - f.pos;
                 f.pos = kv.Value;
+                f.moveTime = Time.realtimeSinceStartup;
                 OnFingerMove?.Invoke(kv.Key, f.pos);
                 if (!f.dragging && (f.pos - f.start).magnitude > dragThreshold) {
                     f.dragging = true;
@@ -81,7 +84,8 @@ public class FingerGestures : MonoBehaviour {
         OnFingerUp?.Invoke(id, f.pos, held);
         Vector2 move = f.pos - f.start;
         float velocity = move.magnitude / Mathf.Max(held, 0.001f);
-        if (!f.pinched && move.magnitude > swipeMinDistance && velocity > swipeMinVelocity) {
+        bool flick = Time.realtimeSinceStartup - f.moveTime < swipeMaxRest;
+        if (!f.pinched && flick && move.magnitude > swipeMinDistance && velocity > swipeMinVelocity) {
             SwipeDirection direction = Mathf.Abs(move.x) > Mathf.Abs(move.y)
                 ? (move.x > 0 ? SwipeDirection.Right : SwipeDirection.Left)
                 : (move.y > 0 ? SwipeDirection.Up : SwipeDirection.Down);

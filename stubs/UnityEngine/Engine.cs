@@ -321,6 +321,8 @@ namespace UnityEngine
                 }
             }
             GUI.owner = null;
+            // Unity destroys before rendering, so WaitForEndOfFrame comes after the frame's OnDestroy
+            DestroyQueued();
             RunCoroutines(true);
             DestroyQueued();
         }

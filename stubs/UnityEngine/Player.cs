@@ -144,11 +144,12 @@ namespace UnityEngine
             {
                 return false;
             }
-            DragPoints(PointOf(from), PointOf(to), 10);
+            // a drag and drop rests on its target a moment before the finger lifts
+            DragPoints(PointOf(from), PointOf(to), 10, 0.5f);
             return true;
         }
 
-        public static void DragPoints(Vector2 _a, Vector2 _b, int _frames)
+        public static void DragPoints(Vector2 _a, Vector2 _b, int _frames, float _rest = 0f)
         {
             Engine.Log("[Player] drag from " + _a + " to " + _b);
             Input.SetMouse(_a, true);
@@ -159,6 +160,7 @@ namespace UnityEngine
                 Step(1);
             }
             Step(1);
+            Wait(_rest);
             Input.SetMouse(_b, false);
             Step(2);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
 
@@ -25,9 +26,27 @@ namespace Petworld.Tests
             _data = _data ?? NewData();
             // statics outlive a scene load; the store UI's state would make the new scene skip showing its start button
             typeof(Store.IngameStoreUI).GetProperty("state").SetValue(null, Store.IngameStoreUI.StoreState.off);
+            // and a store (or news) left open keeps the focus locked: no tap would reach anything
+            FocusManager.SetLocked(false);
             Player.Start(_data, _seed, _offline);
             Player.Step(3);
             return _data;
+        }
+
+        // a save in the first slot, loaded from the main menu (the news popup of a first load closed)
+        public static string Load(SaveData _save)
+        {
+            string data = NewData();
+            Directory.CreateDirectory(Path.Combine(data, "Savegames"));
+            using (FileStream f = File.Create(Path.Combine(data, "Savegames", "savegame1.xml"))) new XmlSerializer(typeof(SaveData)).Serialize(f, _save);
+            Start(data);
+            Player.Tap("PlayButton");
+            Player.Wait(1);
+            Player.Tap("Slot1");
+            Player.Wait(1);
+            Player.Send("NewsPopup", "OnClose", null);
+            Player.Wait(1);
+            return data;
         }
 
         public static bool Logged(string _text) { return Player.log.Any(l => l.Contains(_text)); }

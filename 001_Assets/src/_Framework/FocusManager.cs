@@ -24,7 +24,8 @@ public static class FocusManager {
   }
 
   public static void RequestFocus( IFocusHandler _handler, FocusPriority _priority, int _zIndex ) {
-    if ( locked )
+    // nothing is granted while locked, and nothing below the holder: a UI object pressed over the world wins over the world behind it
+    if ( locked || ( current != null && current.component != null && (int)_priority < current.priority ) )
       return;
 
     if ( resolver == null )

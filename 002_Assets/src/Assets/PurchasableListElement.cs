@@ -36,6 +36,7 @@ public class PurchasableListElement : ScrollableListElement
 	{
 		nameText.SetLocalizedText("DECO_" + item.name.ToUpper());
 		priceText.SetText(item.price.ToString());
+		priceText.gameObject.SetActive(!hasItem);
 
 		iconNew.gameObject.SetActive(isNew);
 		iconOwned.gameObject.SetActive(hasItem);

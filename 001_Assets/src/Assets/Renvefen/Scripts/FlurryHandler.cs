@@ -124,7 +124,7 @@ public class FlurryHandler : MonoBehaviour
 			d.Add(kvp.Key, kvp.Value.ToString());
 		}
 
-		FlurryHandler.LogEvent("Close", d);
+		FlurryHandler.LogEventAndroid("Close", d);
 
 		using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{

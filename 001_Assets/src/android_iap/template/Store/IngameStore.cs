@@ -80,6 +80,7 @@ namespace Store {
 
             storeController = _controller;
             storeExtensionProvider = _extensions;
+            initialized = true;
             SkuDetails[] products = new SkuDetails[storeController.products.all.Length];
             for (int i = 0; i < products.Length; ++i) {
                 IapState state = IapState.undef;

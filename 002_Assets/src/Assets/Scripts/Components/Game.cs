@@ -39,6 +39,7 @@ public class Game : MonoBehaviour
         IngameStore.PurchaseCallback = OnProductPurchased;
         IngameStore.StoreVisibilityCallback = OnStoreVisible;
         IngameStore.LocaCallback = LocaManager.GetString;
+        IngameStore.StartSpecialOfferTimer();
         
         crossPromoWrapper.onButtonClickCallback = PlayClickSound;
         crossPromoWrapper.Init();

@@ -41,13 +41,16 @@ public class UIElement : MonoBehaviour
         {
             Vector2 pos = GetAccumulatedPosition();
             Texture texture = gfx.texture;
-            Rect rect = new Rect(pos.x, pos.y, 0, 0);
+            Rect rect = UIScaleManager.ApplyScaleInfo(new Rect(pos.x, pos.y, 0, 0));
+            // without a texture (a pressed button that has no pressed texture) the element keeps its size and stays hittable
+            rect.width = gfx.pixelInset.width;
+            rect.height = gfx.pixelInset.height;
             if(texture != null)
             {
-                rect.width = texture.width;
-                rect.height = texture.height;
+                rect.width = texture.width * UIScaleManager.GetScale();
+                rect.height = texture.height * UIScaleManager.GetScale();
             }
-            gfx.pixelInset = UIScaleManager.ApplyScaleInfo(rect);
+            gfx.pixelInset = rect;
             transform.localScale = new Vector3(0, 0, 1);
 
             Vector3 temp = Vector3.zero;

@@ -6,6 +6,8 @@ public class UITexture : MonoBehaviour
     public Texture2D texture;
 
     private UIElement uiElement;
+    // the size of the last texture: without a texture (a pressed button that has no pressed texture) the rect keeps it
+    private Vector2 size;
 
     public void Awake()
     {
@@ -16,13 +18,11 @@ public class UITexture : MonoBehaviour
     public Rect GetRect()
     {
         Vector2 pos = uiElement.GetAccumulatedPosition();
-        Rect rect = new Rect(pos.x, pos.y, 0, 0);
         if(texture != null)
         {
-            rect.width = texture.width;
-            rect.height = texture.height;
+            size = new Vector2(texture.width, texture.height);
         }
-        rect = UIScaleManager.ApplyScaleInfo(rect);
+        Rect rect = UIScaleManager.ApplyScaleInfo(new Rect(pos.x, pos.y, size.x, size.y));
         rect.y = Screen.height - rect.y - rect.height;
         return rect;
     }

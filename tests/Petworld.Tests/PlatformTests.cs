@@ -1,0 +1,215 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Petworld.Tests
+{
+    public class PlatformTests
+    {
+        static PopupType? Popup() { Popup p = Game.GetMenuController().GetPopup(); return p == null ? null : p.type; }
+
+        [Fact]
+        public void CrossPromoLocksTheFocusUntilExitOrBackKey()
+        {
+            Run.Start();
+            Player.Tap("CrossPromoStartButton");
+            Assert.True(FocusManager.locked);
+            Assert.Equal(Store.IngameStoreUI.StoreState.off, Store.IngameStoreUI.state);
+            Assert.True(Run.Shows("[banner_horses]"));
+            Assert.True(Run.Shows("[banner_farm]"));
+            Assert.False(Run.Shows("[StoreStartButton]"));
+
+            // the locked menu ignores its buttons
+            Player.Tap("PlayButton");
+            Assert.Equal(PopupType.MainMenu, Popup());
+
+            // free config, no parental mode: a banner and facebook open their links directly
+            Player.Wait(1);
+            Player.Tap("banner_farm");
+            Player.Tap("CrossPromoFacebook");
+            Assert.Equal(new[] { "https://example.com/apps/farm", "https://www.facebook.com/petworld" }, Application.openedUrls);
+
+            Player.Tap("CrossPromoExit");
+            Assert.False(FocusManager.locked);
+            Assert.Equal(Store.IngameStoreUI.StoreState.start, Store.IngameStoreUI.state);
+            Assert.False(Run.Shows("[CrossPromoExit]"));
+            Assert.True(Run.Shows("[CrossPromoStartButton]"));
+
+            Player.Tap("CrossPromoStartButton");
+            Assert.True(FocusManager.locked);
+            Player.Key(KeyCode.Escape);
+            Assert.False(FocusManager.locked);
+            Run.NoExceptions();
+        }
+
+        [Fact]
+        public void ParentalBannerOpensItsLinkAfterFiveSecondsHeld()
+        {
+            // the same scene with the google free config in parental mode
+            string data = Run.Start();
+            string scene = Path.Combine(data, "parental.json");
+            File.WriteAllText(scene, File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Scenes", "Petworld.json")).Replace("\"parental\": false", "\"parental\": true"));
+            Player.Start(data, 1, false, scene);
+            Player.Step(3);
+            Assert.True(Run.Shows("CrossPromoStartText: Parents"));
+
+            Player.Tap("CrossPromoStartButton");
+            Player.Wait(1);
+            Player.Tap("banner_horses");
+            Assert.True(Run.Shows("[CrossPromoHold]"));
+            Player.Tap("CrossPromoHold");
+            Player.Wait(1);
+            Assert.Empty(Application.openedUrls);
+
+            Thread.Sleep(5000);
+            Player.Step(1);
+            Assert.Equal(new[] { "https://example.com/apps/horses" }, Application.openedUrls);
+            Assert.False(Run.Shows("[CrossPromoHold]"));
+            // the focus lock is static: release it for the tests after this one
+            Player.Tap("CrossPromoExit");
+            Assert.False(FocusManager.locked);
+            Run.NoExceptions();
+        }
+
+        [Fact]
+        public void RateMyAppAsksAtTheNthStartAndRecordsTheAnswer()
+        {
+            string data = Run.Start();
+            Run.Start(data);
+            Assert.False(Run.Logged("review dialog should be shown now"));
+            Run.Start(data);
+            Assert.True(Run.Logged("rate my app: starts=3"));
+            Assert.True(Run.Logged("review dialog should be shown now"));
+
+            // later: counting starts again
+            Player.Send("RateMyApp", "OnRateMyAppButtonResult", "0");
+            Assert.True(Run.Logged("FlurryAgent.logEvent(ratemyapp, {buttonstate=remind me later})"));
+            Run.Start(data);
+            Assert.True(Run.Logged("rate my app: starts=1"));
+
+            // never: no more asking
+            Player.Send("RateMyApp", "OnRateMyAppButtonResult", "2");
+            Assert.True(Run.Logged("FlurryAgent.logEvent(ratemyapp, {buttonstate=do not ask again})"));
+            Run.Start(data);
+            Assert.True(Run.Logged("rate my app: starts=1000"));
+            Assert.False(Run.Logged("review dialog should be shown now"));
+        }
+
+        [Fact]
+        public void PauseEndsTheSessionAndHandsTheNotificationsToTheDevice()
+        {
+            Run.Start();
+            Player.Pause(true);
+            Assert.True(Run.Logged("FlurryAgent.logEvent(Close, {})"));
+            Assert.True(Run.Logged("FlurryAgent.onEndSession"));
+            Assert.True(Run.Logged("[LocalNotification] scheduled in 3600s: Cats are waiting for a new home in the shop!"));
+            Assert.False(Run.Logged("A visitor is waiting"));
+
+            Player.log.Clear();
+            Player.Pause(false);
+            Assert.True(Run.Logged("FlurryAgent.onStartSession"));
+            Assert.True(Run.Logged("[LocalNotification] cancelled 1"));
+            Run.NoExceptions();
+        }
+
+        [Fact]
+        public void InterstitialRetriesAfterTheLoadDelayWhenOffline()
+        {
+            Run.Start(_offline: true);
+            Assert.True(Run.Logged("AdmobWrapper: AdFailedToLoad - Network Error"));
+            Player.Wait(9);
+            Assert.False(Run.Logged("nr.2"));
+            Player.Wait(2);
+            Assert.True(Run.Logged("nr.2"));
+
+            // the store's buy button shows the offline text
+            Player.Tap("ShopButton");
+            Player.Wait(1);
+            Assert.True(Run.Shows("StoreBuyText: ---"));
+            Run.NoExceptions();
+        }
+
+        [Fact]
+        public void BackKeyStepsBackOneLevel()
+        {
+            Run.Start();
+            // no save yet: the first slot starts at once, the camera still flies to the game
+            Player.Tap("PlayButton");
+            Player.Wait(1);
+            Assert.True(Game.GetMenuController().isIngame);
+            Player.Key(KeyCode.Escape);
+            Assert.True(Run.Logged("FlurryAgent.logEvent(AndroidBackButton)"));
+            Assert.True(Run.Logged("skipping camera fade by back button"));
+
+            Player.Wait(1);
+            Player.Tap("AchievementButton");
+            Player.Key(KeyCode.Escape);
+            Assert.True(Run.Logged("close popup by back button"));
+            Assert.Null(Popup());
+
+            Player.Key(KeyCode.Escape);
+            Assert.True(Run.Logged("back to menu by back button"));
+            Assert.False(Game.GetMenuController().isIngame);
+            Assert.Equal(PopupType.MainMenu, Popup());
+
+            // a popup in the menu goes back to the main menu
+            Player.Wait(1);
+            Player.Tap("PlayButton");
+            Assert.Equal(PopupType.LoadAndSave, Popup());
+            Player.Key(KeyCode.Escape);
+            Assert.True(Run.Logged("close popup in menu and open the mainmenu popup again"));
+            Assert.Equal(PopupType.MainMenu, Popup());
+            Assert.False(Application.quitRequested);
+            Run.NoExceptions();
+        }
+
+        // SpecialIapHandler reads the ads-free record once per process: make it read this test's prefs
+        static void ReadAdsFreeAgain() { typeof(SpecialIapHandler).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); }
+
+        [Fact]
+        public void InterstitialShowsOnLeavingDecorationsUnlessAdsFree()
+        {
+            ReadAdsFreeAgain();
+            string data = Run.Start();
+            Player.Tap("PlayButton");
+            Player.Wait(1);
+            Player.Tap("DecoShopButton");
+            Player.Wait(1);
+            Player.Tap("CloseButton");
+            Player.Wait(1);
+            Assert.True(Run.Logged("[AdMob] interstitial shown"));
+            Assert.True(Run.Logged("AdmobWrapper: LoadNew() ") && Run.Logged(" nr.2"));
+
+            try
+            {
+                UnityPurchasing.CompletePurchaseForTest("noads");
+                Assert.True(Run.Logged("[Adjust] trackEvent adj_noads"));
+                Assert.True(Run.Logged("FlurryAgent.logEvent(InApps_Bought, {IAP=adsFree})"));
+                Player.log.Clear();
+                Player.Tap("DecoShopButton");
+                Player.Wait(1);
+                Player.Tap("CloseButton");
+                Player.Wait(1);
+                Assert.True(Run.Logged("AdmobWrapper: ShowIntertitial() - not activated"));
+                Assert.False(Run.Logged("[AdMob]"));
+
+                // the next start loads none
+                ReadAdsFreeAgain();
+                Run.Start(data);
+                Assert.True(Run.Logged("AdmobWrapper: LoadNew() - not activated"));
+                Assert.False(Run.Logged("[AdMob]"));
+            }
+            finally
+            {
+                // the purchase stays in the billing stand-in and in SpecialIapHandler: later tests start with ads
+                ((HashSet<string>)typeof(UnityPurchasing).GetField("owned", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                ReadAdsFreeAgain();
+            }
+            Run.NoExceptions();
+        }
+    }
+}
