@@ -18,16 +18,7 @@ namespace Petworld.Tests
             SaveData sd = new SaveData { stars = 30, day = 4, decoBitmask = 1, numKnownDecoItems = 2, tutorialQuestId = 22 };
             sd.achievementData = new AchievementData { numClickedProf = 6, completedAchievements = new[] { 1 } };
             sd.npcMatchedAnimalsCount[(int)AnimalType.Dog] = 2;
-            string data = Run.NewData();
-            Directory.CreateDirectory(Path.Combine(data, "Savegames"));
-            using (FileStream f = File.Create(Path.Combine(data, "Savegames", "savegame1.xml"))) xml.Serialize(f, sd);
-            Run.Start(data);
-            Player.Tap("PlayButton");
-            Player.Wait(1);
-            Player.Tap("Slot1");
-            Player.Wait(1);
-            Player.Send("NewsPopup", "OnClose", null);
-            Player.Wait(1);
+            string data = Run.Load(sd);
             return data;
         }
 

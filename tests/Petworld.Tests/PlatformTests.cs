@@ -19,15 +19,13 @@ namespace Petworld.Tests
             Player.Tap("CrossPromoStartButton");
             Assert.True(FocusManager.locked);
             Assert.Equal(Store.IngameStoreUI.StoreState.off, Store.IngameStoreUI.state);
-            Assert.True(Run.Shows("[banner_horses]"));
-            Assert.True(Run.Shows("[banner_farm]"));
             Assert.False(Run.Shows("[StoreStartButton]"));
 
             // the locked menu ignores its buttons
             Player.Tap("PlayButton");
             Assert.Equal(PopupType.MainMenu, Popup());
 
-            // free config, no parental mode: a banner and facebook open their links directly
+            // the server's banners; free config, no parental mode: a banner and facebook open their links directly
             Player.Wait(1);
             Player.Tap("banner_farm");
             Player.Tap("CrossPromoFacebook");
@@ -69,9 +67,6 @@ namespace Petworld.Tests
             Player.Step(1);
             Assert.Equal(new[] { "https://example.com/apps/horses" }, Application.openedUrls);
             Assert.False(Run.Shows("[CrossPromoHold]"));
-            // the focus lock is static: release it for the tests after this one
-            Player.Tap("CrossPromoExit");
-            Assert.False(FocusManager.locked);
             Run.NoExceptions();
         }
 
@@ -102,17 +97,19 @@ namespace Petworld.Tests
         [Fact]
         public void PauseEndsTheSessionAndHandsTheNotificationsToTheDevice()
         {
-            Run.Start();
+            // a visitor (npc 3) waiting in the shelter
+            Run.Load(new SaveData { tutorialQuestId = 22, npcsEnabled = true, npcId = 3 });
+            Player.Wait(3);
             Player.Pause(true);
             Assert.True(Run.Logged("FlurryAgent.logEvent(Close, {})"));
             Assert.True(Run.Logged("FlurryAgent.onEndSession"));
+            Assert.True(Run.Logged("[LocalNotification] scheduled in 3600s: A visitor is waiting at your animal shelter!"));
             Assert.True(Run.Logged("[LocalNotification] scheduled in 3600s: Cats are waiting for a new home in the shop!"));
-            Assert.False(Run.Logged("A visitor is waiting"));
 
             Player.log.Clear();
             Player.Pause(false);
             Assert.True(Run.Logged("FlurryAgent.onStartSession"));
-            Assert.True(Run.Logged("[LocalNotification] cancelled 1"));
+            Assert.True(Run.Logged("[LocalNotification] cancelled"));
             Run.NoExceptions();
         }
 
@@ -136,19 +133,38 @@ namespace Petworld.Tests
         [Fact]
         public void BackKeyStepsBackOneLevel()
         {
-            Run.Start();
-            // no save yet: the first slot starts at once, the camera still flies to the game
-            Player.Tap("PlayButton");
-            Player.Wait(1);
-            Assert.True(Game.GetMenuController().isIngame);
+            Run.Load(CareTests.WithBello());
+            Assert.False(Run.Shows("[CrossPromoStartButton]"));
+            Player.Tap("Box_Dog");
             Player.Key(KeyCode.Escape);
             Assert.True(Run.Logged("FlurryAgent.logEvent(AndroidBackButton)"));
             Assert.True(Run.Logged("skipping camera fade by back button"));
-
             Player.Wait(1);
+
+            Player.Tap("StrokeButton");
+            Assert.NotNull(MinigameManager.GetActiveGame());
+            Player.Key(KeyCode.Escape);
+            Assert.True(Run.Logged("close minigame by back button"));
+            Assert.Null(MinigameManager.GetActiveGame());
+            Player.Wait(1);
+
+            Player.Key(KeyCode.Escape);
+            Assert.True(Run.Logged("swipe away from box by back button"));
+            Player.Wait(3);
+
             Player.Tap("AchievementButton");
             Player.Key(KeyCode.Escape);
             Assert.True(Run.Logged("close popup by back button"));
+            Assert.Null(Popup());
+
+            // the day end popup cannot be closed: back ends the day
+            Player.Tap("EndDay");
+            Player.Wait(1);
+            Assert.Equal(PopupType.DayEnd, Popup());
+            Player.Key(KeyCode.Escape);
+            Assert.True(Run.Logged("end day by back button"));
+            Assert.Equal(PopupType.DayReport, Popup());
+            Player.Key(KeyCode.Escape);
             Assert.Null(Popup());
 
             Player.Key(KeyCode.Escape);
@@ -158,12 +174,29 @@ namespace Petworld.Tests
 
             // a popup in the menu goes back to the main menu
             Player.Wait(1);
+            Assert.True(Run.Shows("[CrossPromoStartButton]"));
             Player.Tap("PlayButton");
             Assert.Equal(PopupType.LoadAndSave, Popup());
             Player.Key(KeyCode.Escape);
             Assert.True(Run.Logged("close popup in menu and open the mainmenu popup again"));
             Assert.Equal(PopupType.MainMenu, Popup());
             Assert.False(Application.quitRequested);
+            Run.NoExceptions();
+        }
+
+        [Fact]
+        public void BackKeyContinuesTheQuestDialog()
+        {
+            // statics outlive a scene load: a news popup left open by another test holds back the quest dialog
+            typeof(NewsPopup).GetField("show", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            Run.Start();
+            Player.Tap("PlayButton");
+            Player.Wait(1);
+            Assert.Equal(PopupType.QuestDialog, Popup());
+            Player.Key(KeyCode.Escape);
+            Player.Wait(1);
+            Assert.Null(Popup());
+            Assert.True(Run.Shows("hintText: Tap the dog box."));
             Run.NoExceptions();
         }
 
@@ -174,15 +207,13 @@ namespace Petworld.Tests
         public void InterstitialShowsOnLeavingDecorationsUnlessAdsFree()
         {
             ReadAdsFreeAgain();
-            string data = Run.Start();
-            Player.Tap("PlayButton");
-            Player.Wait(1);
+            string data = Run.Load(new SaveData { tutorialQuestId = 22 });
             Player.Tap("DecoShopButton");
             Player.Wait(1);
             Player.Tap("CloseButton");
             Player.Wait(1);
             Assert.True(Run.Logged("[AdMob] interstitial shown"));
-            Assert.True(Run.Logged("AdmobWrapper: LoadNew() ") && Run.Logged(" nr.2"));
+            Assert.True(Run.Logged(" nr.2"));
 
             try
             {

@@ -27,8 +27,10 @@ namespace Petworld.Tests
             Assert.True(Run.Logged("create new game: savegame1.xml"));
             Assert.True(Game.GetMenuController().isIngame);
             Assert.True(Run.Shows("DayText: Day 1"));
+            // the tutorial's first quest spawned the dog and opened its dialog
+            Tap("QuestContinue");
             Game.GetDayCycle().day = 3;
-            int dogId = Game.GetAnimalFactory().CreateRandomAnimalByType(AnimalType.Dog, false).props.id;
+            int dogId = Game.GetAnimalFactory().animals[0].props.id;
 
             Tap("HomeButton");
             Assert.True(File.Exists(SaveFile(data, "savegame1.xml")));
@@ -42,6 +44,7 @@ namespace Petworld.Tests
             Assert.False(Run.Shows("[Slot2Delete]"));
             Tap("Slot2");
             Assert.Equal("Shelter 2", Game.GetSaveData().name);
+            Tap("QuestContinue");
             Tap("HomeButton");
             Assert.True(File.Exists(SaveFile(data, "savegame2.xml")));
 
