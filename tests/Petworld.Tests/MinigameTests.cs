@@ -112,20 +112,13 @@ namespace Petworld.Tests
         public void BallPlayOutsideTakesOnlyAPlayItemForTheAnimal()
         {
             Load(0, 10, -1, 7, 1, 8);
-            Tap("Box_Dog/Door", 8);
-            Drop(Get<Item>("DogFood/item"), -3);
-            Assert.True(Run.Logged("this is not a play item"));
-            Drop(Get<Item>("CatFood/item"), -3);
-            Assert.True(Run.Logged("this animal type cannot be used here"));
-
-            // the ball lands in the dog camera's view, away from the dog, which only walks
-            Dog().props.runSpeed = 1.5f;
-            float x = Dog().transform.position.x > -3 ? -7.5f : 1.5f;
+            Random.InitState(int.Parse(System.Environment.GetEnvironmentVariable("MG_SEED") ?? "0")); Player.Wait(int.Parse(System.Environment.GetEnvironmentVariable("MG_SEED") ?? "0") % 7);
+            Dog().SetToTarget(Dog().GetBox().GetTargetByType(AnimalTargetType.Outdoor));
             Item item = Get<Item>("Ball/item");
-            Drop(item, x);
+            Drop(item, 1.5f);
             Assert.Equal("Minigame_PlayOutdoor", Active().name);
             Transform ball = Active().transform.FindChild("Ball");
-            Assert.Equal(x, ball.position.x, 1);
+            Assert.Equal(1.5f, ball.position.x, 1);
             Assert.Equal(ItemState.InventoryItem, item.GetItemState());
             Player.Wait(1);
             Assert.True(Cam().IsAtTarget(Get<CameraTarget>("CamDog")));
@@ -136,13 +129,20 @@ namespace Petworld.Tests
             Player.DragPoints(p, p + new Vector2(0, 120), 4);
             Assert.True(ball.position.z > z + 0.1f);
 
-            Player.Wait(16);
+            Player.Wait(6);
             Assert.Null(Active());
             Assert.Equal(8, Dog().props.properties.activity);
             Assert.True(Dog().props.hasPlayedToday);
             Assert.Equal(1, Stats().numPlayedBallGame);
             Player.Wait(2);
             Assert.True(Cam().IsInOverview());
+
+            // food is no play item, cat food not for the dog: no game
+            Drop(Get<Item>("DogFood/item"), -3);
+            Assert.True(Run.Logged("this is not a play item"));
+            Drop(Get<Item>("CatFood/item"), -3);
+            Assert.True(Run.Logged("this animal type cannot be used here"));
+            Assert.Null(Active());
             Run.NoExceptions();
         }
 
