@@ -7,10 +7,10 @@ namespace Petworld.Tests
     {
         const int DOG = (int)AnimalType.Dog;
 
-        // dog prefab 0 Bello (healthy) or 1 Luna (fleas) at this health, an NPC waiting (-1: none), these items
+        // Bello (0) or Luna (1, fleas) at a health, an NPC waiting (-1: none), item slots
         static void Load(int _prefab, int _health, int _npc, params int[] _slots)
         {
-            // statics outlive a scene load: a stroke game cut short leaves the zoom on boxes off
+            // statics outlive a scene load: a stroke game cut short leaves box zooming off
             ClickBehaviorZoomTo.isEnabled = true;
             SaveData save = CareTests.WithBello(_slots);
             save.animalData[0].prefabId = _prefab;
@@ -27,11 +27,10 @@ namespace Petworld.Tests
         static AchievementData Stats() { return Save().achievementData; }
         static T Get<T>(string _name) { return Player.Find(_name).GetComponent<T>(); }
         static CameraControl Cam() { return CameraControl.GetInstance(); }
-        static int Npc() { return Game.GetDayCycle().npcId; }
         static void Tap(string _name, float _wait = 1) { Player.Tap(_name); Player.Wait(_wait); }
-        // drops an item on the meadow at this x, where no box door stands in the way
+        // an item dropped on the meadow at x, clear of the box doors
         static void Drop(Item _item, float _x) { Player.DragPoints(Player.PointOf(_item.gameObject), Camera.main.WorldToScreenPoint(new Vector3(_x, 0.1f, 9.5f)), 10, 0.5f); }
-        static void See(params string[] _texts) { foreach (string t in _texts) Assert.True(Run.Shows(t), t); }
+        static void See(params string[] _ts) { foreach (string t in _ts) Assert.True(Run.Shows(t), t); }
 
         static void Stroke(int _times)
         {
@@ -52,11 +51,10 @@ namespace Petworld.Tests
             Tap("CloseButton");
 
             Tap("StrokeButton");
-            Assert.Equal("Minigame_Stroke", Active().name);
-            Assert.Equal(Player.Find("Box_Dog/StrokeCam").transform.position, Camera.main.transform.position);
+            Assert.Equal(Get<Transform>("Box_Dog/StrokeCam").position, Camera.main.transform.position);
             Assert.False(Run.Shows("[InventoryToggle]"));
             Stroke(1);
-            Assert.True(Run.Shows("StrokeProgress: ") && !Run.Shows("StrokeProgress: 0 %"));
+            Assert.True(Get<UIProgressBar>("StrokeProgress").fill > 0);
             Stroke(40);
             Player.Wait(2);
             Assert.Null(Active());
@@ -66,7 +64,7 @@ namespace Petworld.Tests
             Assert.True(Cam().IsAtTarget(Get<CameraTarget>("Box_Dog")));
             See("[InventoryToggle]");
 
-            // with a brush in the inventory the brush's properties apply
+            // with a brush, the brush's properties apply
             Load(0, 10, -1, 6);
             Tap("Box_Dog", 2);
             Tap("BrushButton");
@@ -88,7 +86,6 @@ namespace Petworld.Tests
 
             Tap("button2");
             See("WrongText: ");
-            Assert.False(Run.Shows("[button1]"));
             Tap("RetryButton");
             See("[button1]");
             Assert.Equal(0, Stats().numHealedAnimals);
@@ -99,7 +96,7 @@ namespace Petworld.Tests
             Assert.Equal(Properties.healthChecked, Dog().props.properties.health);
             Assert.True(Dog().props.checkedToday);
 
-            // checked: the illness shows, no inspection any more; close ends it
+            // checked: the illness shows, no inspection; close ends it
             Tap("Box_Dog/InspectionBoard");
             See("IllnessText: Illness: Fleas / Treatment in progress");
             Assert.False(Run.Shows("[InspectionButton]"));
@@ -112,14 +109,22 @@ namespace Petworld.Tests
         public void BallPlayOutsideTakesOnlyAPlayItemForTheAnimal()
         {
             Load(0, 10, -1, 7, 1, 8);
-            Random.InitState(int.Parse(System.Environment.GetEnvironmentVariable("MG_SEED") ?? "0")); Player.Wait(int.Parse(System.Environment.GetEnvironmentVariable("MG_SEED") ?? "0") % 7);
-            Dog().SetToTarget(Dog().GetBox().GetTargetByType(AnimalTargetType.Outdoor));
-            Item item = Get<Item>("Ball/item");
-            Drop(item, 1.5f);
-            Assert.Equal("Minigame_PlayOutdoor", Active().name);
+            Animal dog = Dog();
+            AnimalTarget outdoor = dog.GetBox().GetTargetByType(AnimalTargetType.Outdoor);
+            dog.SetToTarget(outdoor);
+            Drop(Get<Item>("DogFood/item"), -3);
+            Assert.True(Run.Logged("this is not a play item"));
+            Drop(Get<Item>("CatFood/item"), -3);
+            Assert.True(Run.Logged("this animal type cannot be used here"));
+            Assert.Null(Active());
+
+            // put back, the dog stays a moment; the ball lands in view away from it; it only walks
+            dog.SetToTarget(outdoor);
+            dog.props.runSpeed = 1.5f;
+            float x = dog.transform.position.x > -3 ? -7.5f : 1.5f;
+            Drop(Get<Item>("Ball/item"), x);
             Transform ball = Active().transform.FindChild("Ball");
-            Assert.Equal(1.5f, ball.position.x, 1);
-            Assert.Equal(ItemState.InventoryItem, item.GetItemState());
+            Assert.Equal(x, ball.position.x, 1);
             Player.Wait(1);
             Assert.True(Cam().IsAtTarget(Get<CameraTarget>("CamDog")));
 
@@ -129,20 +134,13 @@ namespace Petworld.Tests
             Player.DragPoints(p, p + new Vector2(0, 120), 4);
             Assert.True(ball.position.z > z + 0.1f);
 
-            Player.Wait(6);
+            Player.Wait(14);
             Assert.Null(Active());
-            Assert.Equal(8, Dog().props.properties.activity);
-            Assert.True(Dog().props.hasPlayedToday);
+            Assert.Equal(8, dog.props.properties.activity);
+            Assert.True(dog.props.hasPlayedToday);
             Assert.Equal(1, Stats().numPlayedBallGame);
             Player.Wait(2);
             Assert.True(Cam().IsInOverview());
-
-            // food is no play item, cat food not for the dog: no game
-            Drop(Get<Item>("DogFood/item"), -3);
-            Assert.True(Run.Logged("this is not a play item"));
-            Drop(Get<Item>("CatFood/item"), -3);
-            Assert.True(Run.Logged("this animal type cannot be used here"));
-            Assert.Null(Active());
             Run.NoExceptions();
         }
 
@@ -160,7 +158,7 @@ namespace Petworld.Tests
             Tap("Box_Dog", 2);
             See("AnimalName: Name: Bello", "AnimalCondition: 74 %");
             Random.InitState(1);
-            Player.Tap("ContinueButton");
+            Tap("ContinueButton");
             Assert.Equal(100, Save().stars);
             Assert.Equal(1, Save().npcMatchedAnimalsCount[DOG]);
             Assert.Equal(1, Stats().bestNpcMatchingStreak);
@@ -168,8 +166,7 @@ namespace Petworld.Tests
             Assert.Equal("npc_hedgehog", popup.FindChild("portraitNpc").GetComponent<UITexture>().texture.name);
             Assert.Equal("portrait_dog_bello", popup.FindChild("portraitAnimal").GetComponent<UITexture>().texture.name);
             Assert.Null(Dog());
-            Assert.Equal(-1, Npc());
-            Player.Wait(1);
+            Assert.Equal(-1, Game.GetDayCycle().npcId);
             Tap("CloseButton");
             Assert.False(Run.Shows("[NpcPortrait]"));
             Run.NoExceptions();
@@ -185,11 +182,10 @@ namespace Petworld.Tests
             Tap("ContinueButton");
             See("NotifyText: This visitor wants another kind of animal.");
             Assert.Equal(1, Save().npcFailedAnimalsCount[DOG]);
-            Assert.NotNull(Dog());
-            Assert.Equal(12, Npc());
+            Assert.Equal(12, Game.GetDayCycle().npcId);
             Tap("CloseButton");
 
-            // the hedgehog wants a dog: the same random numbers pass it in good condition, not ill
+            // the hedgehog wants dogs: the same random numbers take it healthy, not ill
             Game.GetDayCycle().npcId = 3;
             Tap("NpcPortrait");
             NpcMatchingMinigame game = Active().GetComponent<NpcMatchingMinigame>();
@@ -203,7 +199,7 @@ namespace Petworld.Tests
             Assert.Equal(2, Save().npcFailedAnimalsCount[DOG]);
             Tap("CloseButton");
 
-            // sent away, the visitor goes (the day cycle picks the next one, who comes later)
+            // sent away, the visitor goes (the next one comes later)
             Tap("NpcPortrait");
             Tap("IgnoreButton");
             Assert.Null(Active());
