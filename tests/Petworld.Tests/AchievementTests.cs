@@ -27,12 +27,6 @@ namespace Petworld.Tests
             using (FileStream f = File.OpenRead(Path.Combine(_data, "Savegames", "savegame1.xml"))) return (SaveData)xml.Deserialize(f);
         }
 
-        static string LastSound()
-        {
-            AudioSource src = SoundPlayer.Instance.GetComponent<AudioSource>();
-            return ((AudioClip)typeof(AudioSource).GetField("lastOneShot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(src)).name;
-        }
-
         // a save in memory without progress, and the scene's achievements
         static Achievement[] NewSave(out SaveData _sd)
         {
@@ -58,7 +52,7 @@ namespace Petworld.Tests
             Player.Tap("3AchievementElement(Clone)/BgFulfilled");
             Assert.Equal(32, Saved(data).stars);
             Assert.Equal(new[] { 1, 3 }, Saved(data).achievementData.completedAchievements);
-            Assert.Equal("snd_AchievementUnlocked", LastSound());
+            Assert.Equal("snd_AchievementUnlocked", Run.LastSound());
             Assert.NotNull(Player.Find("3AchievementElement(Clone)/IconCheckbox"));
             Assert.Null(Player.Find("3AchievementElement(Clone)/BgFulfilled"));
 
@@ -92,7 +86,7 @@ namespace Petworld.Tests
             Player.Tap("1DecorationElement(Clone)/BgAffordable");
             Assert.Equal(5, Saved(data).stars);
             Assert.Equal(1 | 4, Saved(data).decoBitmask);
-            Assert.Equal("snd_Star", LastSound());
+            Assert.Equal("snd_Star", Run.LastSound());
             Assert.NotNull(Player.Find("/DecorationManager/Fountain"));
             Assert.NotNull(Player.Find("1DecorationElement(Clone)/IconOwned"));
             Assert.Null(Player.Find("BgAffordable"));

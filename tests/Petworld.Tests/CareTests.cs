@@ -21,12 +21,6 @@ namespace Petworld.Tests
         static int Fill(AnimalTargetType _type) { return Bello().GetBox().GetTargetByType(_type).fill; }
         static AnimalTargetType Heading() { return ((AnimalTarget)Bello().GetFollower().target).type; }
 
-        static string LastSound()
-        {
-            AudioSource src = SoundPlayer.Instance.GetComponent<AudioSource>();
-            return ((AudioClip)typeof(AudioSource).GetField("lastOneShot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(src)).name;
-        }
-
         static void AtTheDogBox() { Player.Tap("Box_Dog"); Player.Wait(2); }
 
         [Fact]
@@ -39,7 +33,7 @@ namespace Petworld.Tests
             Player.Drag("DogFood/item", "Box_Dog");
             Assert.Equal(6, props.weight);
             Assert.Equal(1, Fill(AnimalTargetType.Food));
-            Assert.Equal("snd_AnimalEatingYumSmall", LastSound());
+            Assert.Equal("snd_AnimalEatingYumSmall", Run.LastSound());
             Assert.Equal(ItemState.InventoryItem, State("DogFood"));
 
             Player.Drag("Water/item", "Box_Dog");
@@ -79,7 +73,7 @@ namespace Petworld.Tests
             Player.Drag("DogFood/item", "Box_Dog");
             Assert.Equal(3, Fill(AnimalTargetType.Food));
             Assert.Equal(5, props.weight);
-            Assert.Equal("snd_Fail", LastSound());
+            Assert.Equal("snd_Fail", Run.LastSound());
 
             Player.Drag("Water/item", "Box_Dog");
             Player.Drag("Water/item", "Box_Dog");
@@ -89,7 +83,7 @@ namespace Petworld.Tests
             // cat food on the dog: nothing eaten, the item goes back into the inventory
             Player.Drag("CatFood/item", "Box_Dog");
             Assert.Equal(5, props.weight);
-            Assert.Equal("snd_Fail", LastSound());
+            Assert.Equal("snd_Fail", Run.LastSound());
             Assert.Equal(ItemState.InventoryItem, State("CatFood"));
             Run.NoExceptions();
         }
@@ -153,7 +147,7 @@ namespace Petworld.Tests
 
             Player.Drag("Water/item", "Recycler");
             Assert.Equal(ItemState.InventoryItem, State("Water"));
-            Assert.Equal("snd_Item_Inventory_Out", LastSound());
+            Assert.Equal("snd_Item_Inventory_Out", Run.LastSound());
             Player.Drag("DirtBucket/item", "Recycler");
             Assert.Equal(ItemState.ShelfItem, State("DirtBucket"));
             Assert.Equal(1, save.achievementData.numPutWasteToBin);

@@ -117,8 +117,7 @@ namespace Petworld.Tests
             Assert.True(Run.Shows("TimeText: 09:3"));
             UIButton portrait = Player.Find("NpcPortrait").GetComponent<UIButton>();
             Assert.Equal(npc.portrait, portrait.textureIdle);
-            AudioSource src = SoundPlayer.Instance.GetComponent<AudioSource>();
-            Assert.Equal("snd_NpcCame", ((AudioClip)typeof(AudioSource).GetField("lastOneShot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(src)).name);
+            Assert.Equal("snd_NpcCame", Run.LastSound());
             Run.NoExceptions();
         }
     }

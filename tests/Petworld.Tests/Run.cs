@@ -49,6 +49,13 @@ namespace Petworld.Tests
             return data;
         }
 
+        // the clip of the game's last sound (the audio stand-in keeps it)
+        public static string LastSound()
+        {
+            AudioSource src = SoundPlayer.Instance.GetComponent<AudioSource>();
+            return ((AudioClip)typeof(AudioSource).GetField("lastOneShot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(src)).name;
+        }
+
         public static bool Logged(string _text) { return Player.log.Any(l => l.Contains(_text)); }
         public static bool Shows(string _text) { return Player.ScreenLines().Any(l => l.Contains(_text)); }
         public static void NoExceptions() { Assert.DoesNotContain(Player.log, l => l.StartsWith("Exception") || l.StartsWith("Error")); }

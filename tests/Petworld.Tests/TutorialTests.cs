@@ -37,8 +37,7 @@ namespace Petworld.Tests
 
             // quest 0 has started: its start action brought Bello, its text is in the dialog, the gates are shut
             Assert.True(Dialog("Welcome to your animal shelter!"));
-            AudioSource src = SoundPlayer.Instance.GetComponent<AudioSource>();
-            Assert.Equal("snd_ButtonMelmenixDialogOpen", ((AudioClip)typeof(AudioSource).GetField("lastOneShot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(src)).name);
+            Assert.Equal("snd_ButtonMelmenixDialogOpen", Run.LastSound());
             Assert.NotNull(Player.Find("0_Dog_Bello"));
             Assert.False(ClickBehaviorZoomTo.isEnabled || Professor.isEnabled || DayCycle.isEnabled);
             Assert.Null(Player.Find("DogTreat"));
