@@ -92,6 +92,14 @@ namespace Petworld.Tests
             Run.Start(data);
             Assert.True(Run.Logged("rate my app: starts=1000"));
             Assert.False(Run.Logged("review dialog should be shown now"));
+
+            // the plugin's tester (switched off in the scene) asks again, and shows what the dialog answers it
+            Player.Find("RateMyApp").transform.FindChild("RateMyAppPluginTester").gameObject.SetActive(true);
+            Player.Step(1);
+            Player.Tap("RateMyAppPluginTester");
+            Assert.True(Run.Logged("rate my app urL: https://play.google.com/store/apps/details?id=com.petworld.free"));
+            Player.Send("RateMyAppPluginTester", "OnRateMyAppButtonResult", "1");
+            Assert.True(Run.Shows("[rate my app status: 1]"));
         }
 
         [Fact]
