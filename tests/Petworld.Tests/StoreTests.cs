@@ -26,10 +26,12 @@ namespace Petworld.Tests
         [Fact]
         public void MoneyIsRefusedAndCoinsBuyTheOfferWithItsContent()
         {
-            StartWithPrefs("{\"ItemStoreNew\": \"s:1500;\"}");
+            // the first start an hour back: within milliseconds of it the float hours would show 48
+            string firstStart = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
+            StartWithPrefs("{\"ItemStoreNew\": \"s:1500;\", \"FirstStart\": \"s:" + firstStart + "\"}");
             Player.Tap("StoreStartButton");
             Assert.Equal(IngameStoreUI.StoreState.store, IngameStoreUI.state);
-            Assert.True(Run.Shows("StoreCountdownText: 47:59"));
+            Assert.True(Run.Shows("StoreCountdownText: 46:59"));
             Assert.True(Run.Shows("StoreTitleCountdown: Cats and foals, for a short time only"));
             Assert.True(Run.Shows("StoreBuyCoinsText: 1000"));
 
