@@ -66,11 +66,14 @@ namespace UnityEngine
 
         public static void Wait(float _seconds) { Step(Mathf.CeilToInt(_seconds / frameStep)); }
 
+        // NAME#N: the n-th active object of that name or path
         public static GameObject Find(string _nameOrPath)
         {
+            string[] w = _nameOrPath.Split('#');
+            int n = w.Length > 1 ? int.Parse(w[1]) : 1;
             foreach (GameObject go in Engine.objects)
             {
-                if (go.activeInHierarchy && Transform.MatchesPath(go.transform, _nameOrPath))
+                if (go.activeInHierarchy && Transform.MatchesPath(go.transform, w[0]) && --n == 0)
                 {
                     return go;
                 }
@@ -95,9 +98,25 @@ namespace UnityEngine
                 }
             }
             Collider c = _go.GetComponentInChildren<Collider>();
-            Vector3 world = c != null ? c.bounds.center : _go.transform.position;
-            return Camera.main.WorldToScreenPoint(world);
+            if (c == null)
+            {
+                return Camera.main.WorldToScreenPoint(_go.transform.position);
+            }
+            // the centre, or else the first point of a grid over the bounds where the camera's ray reaches the object first
+            Collider[] own = _go.GetComponentsInChildren<Collider>();
+            Bounds b = c.bounds;
+            for (int i = 0; i < 126; i++)
+            {
+                Vector3 p = Camera.main.WorldToScreenPoint(i == 0 ? b.center : b.min + Vector3.Scale(b.size, new Vector3((i - 1) % 5, (i - 1) / 5 % 5, (i - 1) / 25) / 4f));
+                if (OnScreen(p) && Physics.Raycast(Camera.main.ScreenPointToRay(p), out RaycastHit hit, 1000f, 1 << c.gameObject.layer) && Array.IndexOf(own, hit.collider) >= 0)
+                {
+                    return p;
+                }
+            }
+            return Camera.main.WorldToScreenPoint(b.center);
         }
+
+        public static bool OnScreen(Vector2 _point) { return new Rect(0, 0, Screen.width, Screen.height).Contains(_point); }
 
         private static GameObject Require(string _name)
         {
@@ -124,17 +143,22 @@ namespace UnityEngine
                 Step(2);
                 return true;
             }
-            TapAt(PointOf(go), _name);
-            return true;
+            return TapAt(PointOf(go), _name);
         }
 
-        public static void TapAt(Vector2 _point, string _what = null)
+        // a touch lands only on the screen
+        public static bool TapAt(Vector2 _point, string _what = null)
         {
-            Engine.Log("[Player] tap " + (_what ?? "") + " at " + _point);
+            Engine.Log("[Player] tap " + (_what ?? "") + " at " + _point + (OnScreen(_point) ? "" : ": off the screen"));
+            if (!OnScreen(_point))
+            {
+                return false;
+            }
             Input.SetMouse(_point, true);
             Step(2);
             Input.SetMouse(_point, false);
             Step(2);
+            return true;
         }
 
         public static bool Drag(string _from, string _to)
@@ -145,13 +169,16 @@ namespace UnityEngine
                 return false;
             }
             // a drag and drop rests on its target a moment before the finger lifts
-            DragPoints(PointOf(from), PointOf(to), 10, 0.5f);
-            return true;
+            return DragPoints(PointOf(from), PointOf(to), 10, 0.5f);
         }
 
-        public static void DragPoints(Vector2 _a, Vector2 _b, int _frames, float _rest = 0f)
+        public static bool DragPoints(Vector2 _a, Vector2 _b, int _frames, float _rest = 0f)
         {
-            Engine.Log("[Player] drag from " + _a + " to " + _b);
+            Engine.Log("[Player] drag from " + _a + " to " + _b + (OnScreen(_a) && OnScreen(_b) ? "" : ": off the screen"));
+            if (!OnScreen(_a) || !OnScreen(_b))
+            {
+                return false;
+            }
             Input.SetMouse(_a, true);
             Step(2);
             for (int i = 1; i <= _frames; i++)
@@ -163,6 +190,7 @@ namespace UnityEngine
             Wait(_rest);
             Input.SetMouse(_b, false);
             Step(2);
+            return true;
         }
 
         public static void Swipe(string _direction)
@@ -194,9 +222,14 @@ namespace UnityEngine
             Step(2);
         }
 
-        // a native plugin's UnitySendMessage
+        // a native plugin's UnitySendMessage: this game's native side sends only the rate dialog's answer
         public static bool Send(string _object, string _method, string _arg)
         {
+            if (_method != "OnRateMyAppButtonResult")
+            {
+                Engine.Log("[Player] no native plugin sends " + _method);
+                return false;
+            }
             GameObject go = Require(_object);
             if (go != null)
             {
@@ -225,6 +258,10 @@ namespace UnityEngine
             List<string> lines = new List<string>();
             foreach (GUIRecord r in GUI.records)
             {
+                if (r.rect.xMax <= 0 || r.rect.x >= Screen.width || r.rect.yMax <= 0 || r.rect.y >= Screen.height)
+                {
+                    continue;
+                }
                 string owner = r.owner != null ? r.owner.name : "gui";
                 if (r.kind == "button")
                 {
@@ -237,7 +274,7 @@ namespace UnityEngine
             }
             foreach (GameObject go in Engine.objects)
             {
-                if (!go.activeInHierarchy)
+                if (!go.activeInHierarchy || go.GetComponent<GUITexture>() != null && !OnScreen(PointOf(go)))
                 {
                     continue;
                 }

@@ -112,6 +112,8 @@ namespace Petworld.Tests
             Animal dog = Dog();
             AnimalTarget outdoor = dog.GetBox().GetTargetByType(AnimalTargetType.Outdoor);
             dog.SetToTarget(outdoor);
+            // the inventory hides in the overview
+            Tap("InventoryToggle");
             Drop(Get<Item>("DogFood/item"), -3);
             Assert.True(Run.Logged("this is not a play item"));
             Drop(Get<Item>("CatFood/item"), -3);

@@ -44,7 +44,7 @@ namespace Petworld.Tests
             Player.Wait(1);
             Player.Tap("Slot1");
             Player.Wait(1);
-            Player.Send("NewsPopup", "OnClose", null);
+            Player.Find("NewsPopup")?.GetComponent<NewsPopup>().OnClose();
             Player.Wait(1);
             return data;
         }

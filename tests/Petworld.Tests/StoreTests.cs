@@ -29,6 +29,9 @@ namespace Petworld.Tests
             // the first start an hour back: within milliseconds of it the float hours would show 48
             string firstStart = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
             StartWithPrefs("{\"ItemStoreNew\": \"s:1500;\", \"FirstStart\": \"s:" + firstStart + "\"}");
+            // no native message buys anything
+            Assert.False(Player.Send("IngameStore", "OnPurchase", "bundle_all"));
+            Assert.False(IngameStore.IsPurchased("bundle_all") || IngameStore.IsPurchased("cat") || IngameStore.IsPurchased("noads"));
             Player.Tap("StoreStartButton");
             Assert.Equal(IngameStoreUI.StoreState.store, IngameStoreUI.state);
             Assert.True(Run.Shows("StoreCountdownText: 46:59"));

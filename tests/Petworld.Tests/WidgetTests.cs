@@ -33,7 +33,7 @@ public class WidgetTests
 
     static Popup Notify()
     {
-        Player.Send("MenuController", "Notify", "hello");
+        Game.GetMenuController().Notify("hello");
         Player.Wait(0.5f);
         return Game.GetMenuController().GetPopup();
     }
