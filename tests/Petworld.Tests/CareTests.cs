@@ -28,6 +28,13 @@ namespace Petworld.Tests
         {
             string data = Run.Load(WithBello(1, 2, 3));
             AtTheDogBox();
+            // the animations play their sounds through AudioControl: the wag's bark
+            AudioSource voice = Bello().GetComponentInChildren<AudioSource>();
+            for (int i = 0; i < 30 && voice.clip == null; i++)
+            {
+                Player.Wait(1);
+            }
+            Assert.Equal("bark", voice.clip?.name);
             Properties props = Bello().props.properties;
 
             Player.Drag("DogFood/item", "Box_Dog");
