@@ -32,7 +32,7 @@ while (!Application.quitRequested && (line = input.ReadLine()) != null)
     Console.WriteLine("> " + line.Trim());
     switch (w[0])
     {
-        case "tap": Player.Tap(w[1]); break;
+        case "tap": Player.Tap(w[1], w.Length > 2 ? float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture) : 0f); break;
         case "drag": Player.Drag(w[1], w[2]); break;
         case "swipe": Player.Swipe(w[1]); break;
         case "pinch": Player.Pinch(w[1] == "out"); break;

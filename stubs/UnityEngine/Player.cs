@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -128,7 +129,8 @@ namespace UnityEngine
             return go;
         }
 
-        public static bool Tap(string _name)
+        // a tap, or a touch held down for some seconds
+        public static bool Tap(string _name, float _hold = 0f)
         {
             GameObject go = Require(_name);
             if (go == null)
@@ -136,18 +138,32 @@ namespace UnityEngine
                 return false;
             }
             UI.Button button = go.GetComponent<UI.Button>();
-            if (button != null)
+            EventSystems.EventTrigger trigger = go.GetComponent<EventSystems.EventTrigger>();
+            if (button != null || trigger != null)
             {
                 Engine.Log("[Player] tap " + _name);
-                button.Press();
+                trigger?.Pointer(true);
+                Hold(_hold);
+                trigger?.Pointer(false);
+                button?.Press();
                 Step(2);
                 return true;
             }
-            return TapAt(PointOf(go), _name);
+            return TapAt(PointOf(go), _name, _hold);
+        }
+
+        // frames for a held touch, in real time as well: some code reads the clock
+        private static void Hold(float _seconds)
+        {
+            Step(2);
+            for (DateTime end = DateTime.Now.AddSeconds(_seconds); DateTime.Now < end; Thread.Sleep((int)(frameStep * 1000)))
+            {
+                Step(1);
+            }
         }
 
         // a touch lands only on the screen
-        public static bool TapAt(Vector2 _point, string _what = null)
+        public static bool TapAt(Vector2 _point, string _what = null, float _hold = 0f)
         {
             Engine.Log("[Player] tap " + (_what ?? "") + " at " + _point + (OnScreen(_point) ? "" : ": off the screen"));
             if (!OnScreen(_point))
@@ -155,7 +171,7 @@ namespace UnityEngine
                 return false;
             }
             Input.SetMouse(_point, true);
-            Step(2);
+            Hold(_hold);
             Input.SetMouse(_point, false);
             Step(2);
             return true;

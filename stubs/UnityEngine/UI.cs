@@ -1,5 +1,5 @@
 // Stand-in for Unity's uGUI (UnityEngine.UI, Canvas, EventSystem): components that hold state; Button.Press (a tap from the host)
-// runs the onClick calls written in the scene file.
+// runs the onClick calls written in the scene file, EventTrigger.Pointer (a touch's press and release) its pointerDown and pointerUp calls.
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -33,6 +33,22 @@ namespace UnityEngine.EventSystems
     {
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject _selected) { currentSelectedGameObject = _selected; }
+    }
+
+    // only the two events the scene uses
+    public class EventTrigger : Behaviour
+    {
+        public PersistentCall[] pointerDown;
+        public PersistentCall[] pointerUp;
+
+        internal void Pointer(bool _down)
+        {
+            if (!isActiveAndEnabled) return;
+            foreach (PersistentCall c in (_down ? pointerDown : pointerUp) ?? new PersistentCall[0])
+            {
+                if (!UI.Button.Invoke(c)) Debug.LogError("EventTrigger " + name + ": no method " + c.method + " on " + c.target);
+            }
+        }
     }
 }
 
@@ -73,7 +89,7 @@ namespace UnityEngine.UI
             }
         }
 
-        private static bool Invoke(PersistentCall _c)
+        internal static bool Invoke(PersistentCall _c)
         {
             if (_c.target == null) return false;
             GameObject go = _c.target as GameObject ?? ((Component)_c.target).gameObject;

@@ -59,12 +59,13 @@ namespace Petworld.Tests
             Player.Wait(1);
             Player.Tap("banner_horses");
             Assert.True(Run.Shows("[CrossPromoHold]"));
+            // a tap released at once starts no count
             Player.Tap("CrossPromoHold");
-            Player.Wait(1);
-            Assert.Empty(Application.openedUrls);
-
             Thread.Sleep(5000);
             Player.Step(1);
+            Assert.Empty(Application.openedUrls);
+
+            Player.Tap("CrossPromoHold", 5.5f);
             Assert.Equal(new[] { "https://example.com/apps/horses" }, Application.openedUrls);
             Assert.False(Run.Shows("[CrossPromoHold]"));
             Run.NoExceptions();
@@ -135,6 +136,8 @@ namespace Petworld.Tests
             Player.Tap("ShopButton");
             Player.Wait(1);
             Assert.True(Run.Shows("StoreBuyText: ---"));
+            // no banners from the promotion server: the lists get no banner element
+            Assert.False(AdScrollableListElement.CrossPromoTextureAvailable());
             Run.NoExceptions();
         }
 

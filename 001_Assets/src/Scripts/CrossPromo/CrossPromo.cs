@@ -24,7 +24,7 @@ namespace CrossPromo {
 		public static void Init(Options _options) {
 			options = _options;
 			parentalMode = _options.parentalMode;
-			initialized = true;
+			initialized = false;
 
 			ui = Object.FindObjectOfType<CrossPromoUI>();
 			if(ui == null) {
@@ -36,6 +36,8 @@ namespace CrossPromo {
 			// banners of the promo server, stored beside the save file
 			string folder = Path.Combine(Path.GetDirectoryName(_options.pathSaveFile), "crosspromo");
 			List<CrossPromoServer.Banner> list = CrossPromoServer.RequestBanners(_options.id, _options.platform.ToString(), _options.language, folder);
+			// initialized: there are banners to show
+			initialized = list.Count > 0;
 			for(int i = 0; i < list.Count; i++)
 				ui.AddBanner(list[i].name, list[i].link, list[i].path, i);
 		}
