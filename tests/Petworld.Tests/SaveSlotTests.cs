@@ -120,6 +120,10 @@ namespace Petworld.Tests
             Assert.True(Run.Shows("Slot3Day: 0"));
             Assert.True(Run.Shows("[Slot3Delete]"));
             Assert.False(Game.GetMenuController().isIngame);
+            // a tap starts a new game there
+            Tap("Slot3");
+            Assert.True(Run.Logged("create new game: savegame3.xml"));
+            Assert.True(Game.GetMenuController().isIngame);
             Assert.DoesNotContain(Player.log, l => l.StartsWith("Exception"));
         }
     }

@@ -88,6 +88,15 @@ namespace Petworld.Tests
             Assert.Equal(QuestState.Starting, Tutorial.GetActiveQuest().state);
             Assert.True(Tutorial.IsActive());
             Run.NoExceptions();
+
+            // the board quest finishes as the board closes
+            Run.Load(At(7, QuestState.InProgress));
+            Tap("Box_Dog");
+            Player.Wait(2);
+            Tap("Box_Dog/InspectionBoard");
+            Tap("CloseButton");
+            Assert.Equal(QuestState.Finished, Tutorial.GetActiveQuest().state);
+            Assert.True(Dialog("Bello is healthy."));
         }
 
         [Fact]

@@ -139,8 +139,8 @@ public class InspectionMinigame : MonoBehaviour
 	
 	private void OnClose( EventInfo _info )
 	{
-		MinigameManager.StopGame();
 		animal.props.checkedToday = true;
+		MinigameManager.StopGame();
 	}
 	
 	public void OnDestroy()
