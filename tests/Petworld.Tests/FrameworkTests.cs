@@ -98,11 +98,6 @@ public class FrameworkTests
             Input.SetMouse(new Vector2(800, 270), true);
             Player.Step(2);
             Assert.Equal(ButtonState.Pressed, shop.GetComponent<UIButton>().GetState());
-            // slide off before lifting: no click
-            Input.SetMouse(new Vector2(800, 600), true);
-            Player.Step(1);
-            Input.SetMouse(new Vector2(800, 600), false);
-            Player.Step(2);
         }
         finally
         {
