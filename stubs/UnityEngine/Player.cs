@@ -103,13 +103,18 @@ namespace UnityEngine
             {
                 return Camera.main.WorldToScreenPoint(_go.transform.position);
             }
-            // the centre, or else the first point of a grid over the bounds where the camera's ray reaches the object first
-            Collider[] own = _go.GetComponentsInChildren<Collider>();
-            Bounds b = c.bounds;
+            // the centre, or else the first point of a grid inside the bounds where the camera's ray first reaches the object
+            // or what lies within it (an animal in its box, a click zone laid over it)
+            Bounds b = c.bounds, all = b;
+            foreach (Collider o in _go.GetComponentsInChildren<Collider>())
+            {
+                all.Encapsulate(o.bounds.min);
+                all.Encapsulate(o.bounds.max);
+            }
             for (int i = 0; i < 126; i++)
             {
-                Vector3 p = Camera.main.WorldToScreenPoint(i == 0 ? b.center : b.min + Vector3.Scale(b.size, new Vector3((i - 1) % 5, (i - 1) / 5 % 5, (i - 1) / 25) / 4f));
-                if (OnScreen(p) && Physics.Raycast(Camera.main.ScreenPointToRay(p), out RaycastHit hit, 1000f, 1 << c.gameObject.layer) && Array.IndexOf(own, hit.collider) >= 0)
+                Vector3 p = Camera.main.WorldToScreenPoint(i == 0 ? b.center : b.min + Vector3.Scale(b.size, (new Vector3((i - 1) % 5, (i - 1) / 5 % 5, (i - 1) / 25) * 2 + Vector3.one) / 10f));
+                if (OnScreen(p) && Physics.Raycast(Camera.main.ScreenPointToRay(p), out RaycastHit hit, 1000f, 1 << c.gameObject.layer) && all.Contains(hit.collider.bounds.center))
                 {
                     return p;
                 }
@@ -152,14 +157,15 @@ namespace UnityEngine
             return TapAt(PointOf(go), _name, _hold);
         }
 
-        // frames for a held touch, in real time as well: some code reads the clock
+        // frames for a held touch, in real time as well: some code reads the clock; the last one past the end
         private static void Hold(float _seconds)
         {
-            Step(2);
+            Step(1);
             for (DateTime end = DateTime.Now.AddSeconds(_seconds); DateTime.Now < end; Thread.Sleep((int)(frameStep * 1000)))
             {
                 Step(1);
             }
+            Step(1);
         }
 
         // a touch lands only on the screen

@@ -65,7 +65,7 @@ namespace Petworld.Tests
             Player.Step(1);
             Assert.Empty(Application.openedUrls);
 
-            Player.Tap("CrossPromoHold", 5.5f);
+            Player.Tap("CrossPromoHold", 5f);
             Assert.Equal(new[] { "https://example.com/apps/horses" }, Application.openedUrls);
             Assert.False(Run.Shows("[CrossPromoHold]"));
             Run.NoExceptions();

@@ -48,7 +48,7 @@ namespace Petworld.Tests
             Assert.False(Dialog(""));
 
             // the click condition; no finished text: the finish action zooms to the box and quest 1 starts
-            Tap("Quest0");
+            Tap("Box_Dog");
             Player.Wait(1);
             Assert.True(Dialog("This is Bello."));
             Assert.True(ClickBehaviorZoomTo.isEnabled);
