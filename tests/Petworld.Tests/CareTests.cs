@@ -61,6 +61,15 @@ namespace Petworld.Tests
                 Assert.Equal(6, saved.animalData[0].properties.weight);
                 Assert.Contains(4, saved.itemSlots);
             }
+
+            // a set whose animations all keep the weight 0 still plays one of them
+            AnimationQueue queue = Bello().GetComponent<AnimationQueue>();
+            foreach (AnimationInstance ani in queue.anims[0].anims)
+            {
+                ani.weight = 0;
+            }
+            queue.SkipAnimation();
+            Player.Step(2);
             Run.NoExceptions();
         }
 

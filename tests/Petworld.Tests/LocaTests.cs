@@ -54,6 +54,12 @@ namespace Petworld.Tests
                 Assert.True(Run.Logged("GetFallbackLanguage(fr): en"));
                 Assert.Equal("en", LocaManager.activeLocale);
                 Assert.Equal("Hello", LocaManager.GetString("HELLO"));
+
+                // a device that reports no locale gets English
+                LocaManager.SetLocale("de");
+                LocaManager.SetLocale(string.Empty);
+                Assert.Equal("en", LocaManager.activeLocale);
+                Assert.Equal("Hello", LocaManager.GetString("HELLO"));
             }, "de", "Hallo", "en", "Hello");
         }
 

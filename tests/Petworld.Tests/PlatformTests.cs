@@ -83,13 +83,13 @@ namespace Petworld.Tests
 
             // later: counting starts again
             Player.Send("RateMyApp", "OnRateMyAppButtonResult", "0");
-            Assert.True(Run.Logged("FlurryAgent.logEvent(ratemyapp, {buttonstate=remind me later})"));
+            Assert.True(Run.Logged("FlurryAgent.logEvent(ratemyapp, {buttonstate=remind me later}, false)"));
             Run.Start(data);
             Assert.True(Run.Logged("rate my app: starts=1"));
 
             // never: no more asking
             Player.Send("RateMyApp", "OnRateMyAppButtonResult", "2");
-            Assert.True(Run.Logged("FlurryAgent.logEvent(ratemyapp, {buttonstate=do not ask again})"));
+            Assert.True(Run.Logged("FlurryAgent.logEvent(ratemyapp, {buttonstate=do not ask again}, false)"));
             Run.Start(data);
             Assert.True(Run.Logged("rate my app: starts=1000"));
             Assert.False(Run.Logged("review dialog should be shown now"));
@@ -110,7 +110,7 @@ namespace Petworld.Tests
             Run.Load(new SaveData { tutorialQuestId = 22, npcsEnabled = true, npcId = 3 });
             Player.Wait(3);
             Player.Pause(true);
-            Assert.True(Run.Logged("FlurryAgent.logEvent(Close, {})"));
+            Assert.True(Run.Logged("FlurryAgent.logEvent(Close, {}, false)"));
             Assert.True(Run.Logged("FlurryAgent.onEndSession"));
             Assert.True(Run.Logged("[LocalNotification] scheduled in 3600s: A visitor is waiting at your animal shelter!"));
             Assert.True(Run.Logged("[LocalNotification] scheduled in 3600s: Cats are waiting for a new home in the shop!"));
@@ -119,6 +119,9 @@ namespace Petworld.Tests
             Player.Pause(false);
             Assert.True(Run.Logged("FlurryAgent.onStartSession"));
             Assert.True(Run.Logged("[LocalNotification] cancelled"));
+            // a timed event with parameters is sent as timed
+            FlurryHandler.StartTimedEvent("Visit", new Dictionary<string, string> { { "npc", "3" } });
+            Assert.True(Run.Logged("FlurryAgent.logEvent(Visit, {npc=3}, true)"));
             Run.NoExceptions();
         }
 
@@ -230,7 +233,7 @@ namespace Petworld.Tests
             {
                 UnityPurchasing.CompletePurchaseForTest("noads");
                 Assert.True(Run.Logged("[Adjust] trackEvent adj_noads"));
-                Assert.True(Run.Logged("FlurryAgent.logEvent(InApps_Bought, {IAP=adsFree})"));
+                Assert.True(Run.Logged("FlurryAgent.logEvent(InApps_Bought, {IAP=adsFree}, false)"));
                 Player.log.Clear();
                 Player.Tap("DecoShopButton");
                 Player.Wait(1);

@@ -124,6 +124,13 @@ namespace Petworld.Tests
             Tap("Slot3");
             Assert.True(Run.Logged("create new game: savegame3.xml"));
             Assert.True(Game.GetMenuController().isIngame);
+
+            // a save that cannot be written keeps the last one
+            Tap("QuestContinue");
+            string last = File.ReadAllText(SaveFile(data, "savegame3.xml"));
+            Directory.CreateDirectory(SaveFile(data, "savegame3.xml_temp"));
+            Tap("HomeButton");
+            Assert.Equal(last, File.ReadAllText(SaveFile(data, "savegame3.xml")));
             Assert.DoesNotContain(Player.log, l => l.StartsWith("Exception"));
         }
     }

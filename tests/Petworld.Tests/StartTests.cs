@@ -19,10 +19,21 @@ namespace Petworld.Tests
             Assert.True(Run.Shows("[CrossPromoStartButton]"));
             Assert.True(Run.Shows("[StoreStartButton]"));
             Assert.Equal(Store.IngameStoreUI.StoreState.start, Store.IngameStoreUI.state);
+            // a music theme without a clip plays nothing
+            new GameObject("NoMusic").AddComponent<MusicTheme>().FadeIn();
+            Player.Step(2);
             Run.NoExceptions();
 
             Run.Start(data);
             Assert.True(Run.Logged("rate my app: starts=2"));
+
+            // at a first start, a font id that no font set has takes the first set
+            foreach (string font in new[] { "fontStd", "fontBold", "fontCounter" })
+            {
+                typeof(FontManager).GetProperty(font).SetValue(null, null);
+            }
+            FontManager.SetLocaChars("abc", "none");
+            Assert.Equal("FontStd", FontManager.GetFont(FontType.standard).name);
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace Petworld.Tests
             Assert.Equal(500, IngameStore.coins);
             Assert.Equal("500;cat;1;foal;1;offer;1;", PlayerPrefs.GetString("ItemStoreNew"));
             // the purchase callback reached Game.OnProductPurchased for the content
-            Assert.True(Run.Logged("logEvent(InApps_Bought, {IAP=cat})"));
+            Assert.True(Run.Logged("logEvent(InApps_Bought, {IAP=cat}, false)"));
             Assert.True(Run.Shows("StoreCoins: 500"));
             Assert.False(Run.Shows("All animals"));
             Assert.False(Run.Shows("[StoreBuyButton]"));

@@ -173,6 +173,13 @@ public class WidgetTests
         Assert.Equal(4, slider.currentSliderValue);
         Player.DragPoints(new Vector2(300, 400), new Vector2(300, 110), 8);
         Assert.Equal(4, slider.currentSliderValue);
+
+        // a press that got no focus lets go of its finger too
+        FocusManager.SetLocked(true);
+        Player.TapAt(Player.PointOf(handle));
+        FocusManager.SetLocked(false);
+        Player.DragPoints(new Vector2(300, 400), new Vector2(300, 110), 8);
+        Assert.Equal(4, slider.currentSliderValue);
     }
 
     [Fact]

@@ -21,7 +21,8 @@ namespace GarvoMex
 
       foreach ( XmlNode node in xmlNode )
       {
-        entries.Add(node.Name, node.InnerText);
+        if ( node.NodeType == XmlNodeType.Element )
+          entries[node.Name] = node.InnerText;
       }
     }
 

@@ -24,7 +24,7 @@ public class MusicTheme : MonoBehaviour
 
 	private void EnsurePlaying()
 	{
-		if (!musicObject.GetComponent<AudioSource>().isPlaying)
+		if (musicObject != null && !musicObject.GetComponent<AudioSource>().isPlaying)
 		{
 			musicObject.GetComponent<AudioSource>().Play();
 		}
@@ -49,13 +49,18 @@ public class MusicTheme : MonoBehaviour
 			Debug.LogWarning("already fading into the correct direction (out)");
 			return;
 		}
-		fadeCurrent = fadeTime;
+		fadeCurrent = musicObject != null && musicObject.GetComponent<AudioSource>().isPlaying ? fadeTime : 0;
 		fadeDirection = -1;
 		EnsurePlaying();
 	}
 
 	protected void Update()
 	{
+		if (musicObject == null)
+		{
+			return;
+		}
+
 		if (!playInEditor && Application.isEditor)
 		{
 			if (musicObject.GetComponent<AudioSource>().isPlaying)
@@ -65,7 +70,7 @@ public class MusicTheme : MonoBehaviour
 			return;
 		}
 		
-		fadeCurrent += Time.deltaTime * Time.timeScale * fadeDirection;
+		fadeCurrent += Time.deltaTime * fadeDirection;
 		fadeCurrent = Mathf.Clamp(fadeCurrent, 0, fadeTime);
 		musicObject.GetComponent<AudioSource>().volume = fadeCurrent / fadeTime;
 

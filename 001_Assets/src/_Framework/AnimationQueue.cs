@@ -42,6 +42,9 @@ public class AnimationSet{
         pool.Add( counter );
       counter++;
     }  
+    // no weights set: every animation is as likely
+    if (pool.Count == 0)
+      return anims[ Random.Range(0, anims.Length) ];
         
     int randomWeight = Random.Range(0, pool.Count);
     int aniIndex = pool[ randomWeight ];
@@ -121,6 +124,7 @@ public class AnimationQueue : MonoBehaviour
     // play animation
     if ( skipped ) {
       GetComponent<UnityEngine.Animation>().CrossFade( currentAni.animName, crossFadeSpeed );
+      GetComponent<UnityEngine.Animation>()[ currentAni.animName ].speed = currentAni.speed;
       skipped = false;
     }
     else

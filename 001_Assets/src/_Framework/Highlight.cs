@@ -20,7 +20,8 @@ public class Highlight : MonoBehaviour {
   
   protected void Start ()
   {
-    uiElement = uitext.GetComponent<UIElement>();
+    if (uitext != null)
+      uiElement = uitext.GetComponent<UIElement>();
     camControl = CameraControl.GetInstance();
   }
   
@@ -69,8 +70,10 @@ public class Highlight : MonoBehaviour {
     }
     else
     {
-      uiElement.enabled = false;
-      uitext.enabled = false;
+      if (uitext != null){
+        uiElement.enabled = false;
+        uitext.enabled = false;
+      }
       if (GetComponent<Renderer>() != null)
         GetComponent<Renderer>().enabled = false;
     }

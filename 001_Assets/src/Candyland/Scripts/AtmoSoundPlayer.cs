@@ -128,6 +128,11 @@ public class AtmoSoundPlayer : MonoBehaviour {
 
     private void PlayRandomSound()
     {
+        if (randomSounds.Count == 0)
+        {
+            return;
+        }
+
         int rand = UnityEngine.Random.Range(0, randomSounds.Count);
         AudioClip clip = randomSounds[rand];
         UnityEngine.AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position, RandomSoundVolume);

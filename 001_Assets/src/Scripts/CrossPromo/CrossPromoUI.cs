@@ -251,7 +251,7 @@ namespace CrossPromo {
 					if(banners[i].loaded) continue;
 					
 					Texture2D texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-					LoadTexture(ref texture, banners[i].path);
+					if(!LoadTexture(ref texture, banners[i].path)) continue;
 					banners[i].banner.imgBanner.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
 					banners[i].loaded = true;
 				}

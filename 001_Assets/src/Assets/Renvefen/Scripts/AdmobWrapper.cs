@@ -126,6 +126,11 @@ public class AdmobWrapper : MonoBehaviour
 
 		Debug.Log("AdmobWrapper: LoadNew() " + instance.key + " nr." + (++numLoaded));
 
+		if (interstitial != null)
+		{
+			interstitial.Destroy();
+		}
+
 		interstitial = new InterstitialAd(instance.key);
 
 		if (interstitial == null)

@@ -286,7 +286,7 @@ public class FlurryHandler : MonoBehaviour
 				}
 			}
 
-			instance.cls_FlurryAgent.CallStatic<AndroidJavaObject>("logEvent", eventId, eventParameterMap);
+			instance.cls_FlurryAgent.CallStatic<AndroidJavaObject>("logEvent", eventId, eventParameterMap, timed);
 		}
 	}
 }

@@ -65,6 +65,11 @@ public class FontManager : MonoBehaviour
 
 		activeSet = 0;
 
+		// the first font set, unless one matches the font id
+		fontStd = instance.fontsets[activeSet].fontStd;
+		fontBold = instance.fontsets[activeSet].fontBold;
+		fontCounter = instance.fontsets[activeSet].fontCounter;
+
 		for (int i = 0; i < instance.fontsets.Length; ++i)
 		{
 			if (instance.fontsets[i].id.Equals(fontID))
@@ -77,7 +82,7 @@ public class FontManager : MonoBehaviour
 			}
 		}
 		
-		fontCounter.RequestCharactersInTexture(locaChars + "0123456789");
+		fontStd.RequestCharactersInTexture(locaChars + "0123456789");
 		fontBold.RequestCharactersInTexture(locaChars + "0123456789");
 		fontCounter.RequestCharactersInTexture("0123456789");
 	}

@@ -124,7 +124,7 @@ public class LocaManager : MonoBehaviour
 
 	private static string GetFallbackLanguage(string _language)
 	{
-		if (string.IsNullOrEmpty(_language) || _language.Equals("en"))
+		if (_language == null || _language.Equals("en"))
 		{
 			return null;
 		}

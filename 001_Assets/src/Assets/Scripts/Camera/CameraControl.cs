@@ -79,7 +79,7 @@ public class CameraControl : MonoBehaviour {
 
     public void SetTarget(GameObject _obj) {
         bool sameAsTarget = nextTarget != null && nextTarget.gameObject == _obj;
-        sameAsTarget |= currentTarget.gameObject == _obj;
+        sameAsTarget |= fadeCurrent <= 0 && currentTarget.gameObject == _obj;
         
         if (sameAsTarget) {
             //halt, stop, don't do anything

@@ -17,6 +17,7 @@ public class SaveGameManager
 		
 		//Open the File
 		FileStream file = null;
+		bool saved = false;
 		try 
 		{
 			file = new FileStream(filePath, FileMode.Create);
@@ -41,6 +42,7 @@ public class SaveGameManager
 			serializer.Serialize(writer, _data);
 			writer.Flush();
 			writer.Close();
+			saved = true;
 		}
 		catch(Exception e)
 		{
@@ -55,6 +57,12 @@ public class SaveGameManager
 		catch(Exception e)
 		{
 			Debug.LogWarning("could not close filestream: "+filePath+"  exception: "+e);
+		}
+
+		// keep the last good savegame when the new one could not be written
+		if(!saved)
+		{
+			return;
 		}
 
 		try
@@ -130,7 +138,10 @@ public class SaveGameManager
 			path = Application.persistentDataPath;
 
 			int idx = path.IndexOf("/data/");
-			path = "/data"+path.Substring(idx);
+			if(idx >= 0)
+			{
+				path = "/data"+path.Substring(idx);
+			}
 		}
 
 		string filePath = path+"/"+fileName;

@@ -70,6 +70,10 @@ public class SoundPlayer : MonoBehaviour
 
 	public void Play(ESound sound, Vector3 position)
 	{
+		if (clips == null) {
+			Debug.LogWarning("SoundPlayer not initialized when play " + sound);
+			return;
+		}
 		int soundIndex = (int)sound;
 		Play(clips[soundIndex], position);
 	}

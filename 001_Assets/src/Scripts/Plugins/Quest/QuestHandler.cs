@@ -203,7 +203,7 @@ public class QuestHandler : MonoBehaviour
 		GUILayout.Box(LocaManager.GetString(_locaId));
 		if(GUILayout.Button(LocaManager.GetString("QUEST_CONTINUE")))
 		{
-			if(!newsShown)
+			if(!newsShown && activeQuest == null)
 			{
 				PlayerPrefs.SetInt(keyNewsMessage, 1);
 				newsShown = true;

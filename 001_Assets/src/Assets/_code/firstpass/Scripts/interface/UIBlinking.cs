@@ -18,7 +18,7 @@ public class UIBlinking : MonoBehaviour
 	{
 		if(blinking == true)
 		{
-			accMs += Time.deltaTime * Time.timeScale;	
+			accMs += Time.deltaTime;	
 			if(accMs > blinkTime)
 			{
 				accMs = 0.0f;

@@ -158,7 +158,7 @@ public class UIButtonSlider : MonoBehaviour, IFocusHandler
             return;
         }
 
-		if(hasFocus == true && lastFingerIndex == _fingerIndex)
+		if(lastFingerIndex == _fingerIndex)
 		{
             lastFingerIndex = -1;
 		}
