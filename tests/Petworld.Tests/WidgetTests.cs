@@ -106,6 +106,12 @@ public class WidgetTests
             Player.Tap("CloseButton");
             Player.Wait(0.5f);
             Assert.True(Run.Logged("close popup: PopupNotify(Clone)"));
+
+            // a closed popup's rect on a child switched off lets go too
+            GameObject dim = Notify().transform.FindChild("Dim").gameObject;
+            dim.SetActive(false);
+            MenuController.ClosePopup();
+            Assert.False(dim.GetComponent<UIBlockingRect>().enabled);
         }
         finally
         {

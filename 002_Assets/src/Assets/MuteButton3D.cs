@@ -38,7 +38,7 @@ public class MuteButton3D : MonoBehaviour, IFocusHandler
 	public void SetEnabled(bool _enabled)
 	{	
 		soundOn = _enabled;
-		if(_enabled)
+		if(_enabled && sound != null)
 		{
 			sound.Play();
 		}

@@ -13,7 +13,7 @@ public class IngameStoreButton : MonoBehaviour
         gameObject.SetActive(!_tutorialActive && Store.IngameStore.numItemsAvailable > 0);
     }
 
-    public void OnEnabled()
+    public void OnEnable()
     {
         Test(Game.GetTutorial().IsActive());
     }

@@ -371,6 +371,8 @@ public class MenuController : MonoBehaviour
     // a fade out animation before hiding the popup (and show previous one)
     public void OnClosePopup(EventInfo _info)
     {
+        if (instance.popup == null)
+            return;
         Game.GetDayCycle().SetPause(instance.popup.pauseOnClose);
         StartCoroutine(OnClosePopupDelayed(_info));
     }
@@ -379,9 +381,14 @@ public class MenuController : MonoBehaviour
     {
         // don't erase the popup right away, so we may play animations
         // get longest animation runtime and then close popup
+        Popup closing = popup;
         float fadeTime = GetLongestAnimationTime(popup.gameObject);
         PlayAnimation(popup.gameObject, false);
         yield return new WaitForSeconds(fadeTime);
+
+        // closed meanwhile (e.g. the close button tapped twice): leave the next popup open
+        if (popup != closing)
+            yield break;
 
         ClosePopup();
 

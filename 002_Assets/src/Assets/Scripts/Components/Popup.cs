@@ -10,7 +10,7 @@ public class Popup : MonoBehaviour
     public void DisableBlockingRects()
     {
         // also works on inactive child objects
-        UIBlockingRect[] rects = gameObject.GetComponentsInChildren<UIBlockingRect>();
+        UIBlockingRect[] rects = gameObject.GetComponentsInChildren<UIBlockingRect>(true);
         for (int i = 0; i < rects.Length; i++)
         {
             rects[i].enabled = false;

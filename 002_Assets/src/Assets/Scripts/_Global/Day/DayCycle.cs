@@ -104,7 +104,7 @@ public class DayCycle : MonoBehaviour {
 		
 		float bonus = dayLengthSeconds + bonusDayLength;
 		float changePerSec_sec = 86400f / bonus / (24f / (dayEndTime - dayStartTime)); // if bonus is higher, then the time is slower
-		float changePerSec_ms = changePerSec_sec * Time.deltaTime * 1000f * Time.timeScale;
+		float changePerSec_ms = changePerSec_sec * Time.deltaTime * 1000f;
 		
 		accumulatedMs += changePerSec_ms;
 	}
@@ -253,7 +253,7 @@ public class DayCycle : MonoBehaviour {
 
 	private void UpdateNpc () {
 
-		if (IsOvertime() || npcId == -1 && GetTimeHours() + npcSpawnDelay >= dayEndTime) {
+		if (IsOvertime() || npcId == -1 && GetTimeHours() + npcSpawnDelay >= dayEndTime - dayStartTime) {
             return;
         }
 

@@ -254,7 +254,7 @@ public class StrokeMinigame : MonoBehaviour, IFocusHandler {
 
 		if(strokeEffect != null) {
 			strokeEffect.enableEmission = false;
-			Destroy(strokeEffect);
+			Destroy(strokeEffect.gameObject);
 			strokeEffect = null;
 		}
 
@@ -269,8 +269,8 @@ public class StrokeMinigame : MonoBehaviour, IFocusHandler {
 		if(animal != null) {
 			if(CameraControl.GetInstance() != null) {
 				CameraControl.GetInstance().UseTempTargetNow();
+				CameraControl.GetInstance().SetTarget(animal.GetBox().gameObject);
 			}
-			CameraControl.GetInstance().SetTarget(animal.GetBox().gameObject);
 		}
 
 		if (animal != null){

@@ -25,7 +25,7 @@ public class AnimalDropHandler : MonoBehaviour, IFocusHandler {
         }
 
         AnimalTarget target = (AnimalTarget) animal.GetFollower().target;
-        AnimalTargetType type = target.type;
+        AnimalTargetType type = target != null ? target.type : default(AnimalTargetType);
         bool targetOK = target != null && (type == AnimalTargetType.Pose || type == AnimalTargetType.SpecialFood);
 
         if(!targetOK || !animal.GetFollower().IsAtTarget()) {

@@ -55,7 +55,7 @@ public class AnimalFactory : MonoBehaviour {
         }
 
         AnimalVariation variation = GetPrefab(_prefabId);
-        AnimalType type = variation.properties.animalType;
+        AnimalType type = variation != null ? variation.properties.animalType : AnimalType.None;
 
         if (_box == null) {
             _box = GetNextFreeBox(type);

@@ -152,15 +152,15 @@ public class AnimalTarget : TargetObject {
         switch (type) {
             
 			case AnimalTargetType.Clean:
-            ESound sound =  smallAnimal ? ESound.AnimalCleaningYum : ESound.AnimalCleaningYumSmall;
+            ESound sound =  smallAnimal ? ESound.AnimalCleaningYumSmall : ESound.AnimalCleaningYum;
             SoundPlayer.Instance.Play(sound, pos);
             break;
 			case AnimalTargetType.Food:
-            sound = smallAnimal ? ESound.AnimalEatingYum : ESound.AnimalEatingYumSmall;
+            sound = smallAnimal ? ESound.AnimalEatingYumSmall : ESound.AnimalEatingYum;
             SoundPlayer.Instance.Play(sound, pos);
             break;
 			case AnimalTargetType.Drink:
-            sound = smallAnimal ? ESound.AnimalDrinkingYum : ESound.AnimalDrinkingYumSmall;
+            sound = smallAnimal ? ESound.AnimalDrinkingYumSmall : ESound.AnimalDrinkingYum;
             SoundPlayer.Instance.Play(sound, pos);
             break;
         }
@@ -213,8 +213,9 @@ public class AnimalTarget : TargetObject {
         }
         
 		if (anim != null) {
-			string s = "ani" + fill;
+			string s = GetAnimName();
 			anim.Play(s);
+			anim[s].time = fill > 0 ? anim[s].length : 0;
 			anim.Sample();
 			anim.Stop();
 		}
