@@ -40,7 +40,7 @@ namespace Petworld.Tests
             Player.Drag("DogFood/item", "Box_Dog");
             Assert.Equal(6, props.weight);
             Assert.Equal(1, Fill(AnimalTargetType.Food));
-            Assert.Equal("snd_AnimalEatingYum", Run.LastSound());
+            Assert.Equal("snd_AnimalEatingYum", Run.LastSound(true));
             Assert.Equal(ItemState.InventoryItem, State("DogFood"));
 
             Player.Drag("Water/item", "Box_Dog");

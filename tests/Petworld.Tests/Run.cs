@@ -49,11 +49,11 @@ namespace Petworld.Tests
             return data;
         }
 
-        // the clip of the game's last sound (the audio stand-in keeps it)
-        public static string LastSound()
+        // the clip of the game's last sound, or of the last one played at a point (the audio stand-in keeps them)
+        public static string LastSound(bool _atPoint = false)
         {
-            AudioSource src = SoundPlayer.Instance.GetComponent<AudioSource>();
-            return ((AudioClip)typeof(AudioSource).GetField("lastOneShot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(src)).name;
+            AudioSource src = _atPoint ? null : SoundPlayer.Instance.GetComponent<AudioSource>();
+            return ((AudioClip)typeof(AudioSource).GetField(_atPoint ? "lastClipAtPoint" : "lastOneShot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static).GetValue(src)).name;
         }
 
         public static bool Logged(string _text) { return Player.log.Any(l => l.Contains(_text)); }

@@ -88,7 +88,10 @@ public class SoundPlayer : MonoBehaviour
 			{
 				float origTimeScale = Time.timeScale;
 				Time.timeScale = 1;
-				audioSource.PlayOneShot(activeAudio.clip, activeAudio.volume * 0.8f);
+				if(position == transform.position)
+					audioSource.PlayOneShot(activeAudio.clip, activeAudio.volume * 0.8f);
+				else
+					AudioSource.PlayClipAtPoint(activeAudio.clip, position, activeAudio.volume * 0.8f);
 				Time.timeScale = origTimeScale;
 			}
 		}
