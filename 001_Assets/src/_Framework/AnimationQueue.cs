@@ -81,7 +81,7 @@ public class AnimationQueue : MonoBehaviour
     queue.Add( setIdentifier );
     complete = false;
     if (DEBUG)
-      print("(" + gameObject + ") -> animationqueue: added: " + setIdentifier + "  queue: " + TeldeTia.ListToString(queue));
+      print("(" + gameObject + ") -> animationqueue: added: " + setIdentifier + "  queue: " + Utils.ListToString(queue));
   }  
   
   protected void Update () 

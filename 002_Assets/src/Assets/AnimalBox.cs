@@ -34,7 +34,7 @@ public class AnimalBox : MonoBehaviour
 		SetTargetMoveSpeeds();
 		nameText.SetLocalizedText(animal.props.nameLocaId);
 		Reset();
-		TeldeTia.SetActiveRecursively(board.gameObject, true);
+		Utils.SetActiveRecursively(board.gameObject, true);
 	}
 	
 	public Animal GetAnimal()
@@ -51,7 +51,7 @@ public class AnimalBox : MonoBehaviour
 			nameText.SetText(string.Empty);
 		}
 		
-		TeldeTia.SetActiveRecursively(board.gameObject, false);
+		Utils.SetActiveRecursively(board.gameObject, false);
 		
 		Reset();
 	}

@@ -59,7 +59,7 @@ public class DecorationManager : MonoBehaviour
 		{
 			PurchasableItem item = instance.items[i];
 			bool hasItem = (item.bitFlag & save.decoBitmask) > 0;
-			TeldeTia.SetActiveRecursively(item.gameObject, hasItem);
+			Utils.SetActiveRecursively(item.gameObject, hasItem);
 			
 			MuteButton3D mute = item.GetComponent<MuteButton3D>();
 			if(mute != null && hasItem)
@@ -92,7 +92,7 @@ public class DecorationManager : MonoBehaviour
 	{
 		for(int i = 0; i < instance.items.Length; i++)
 		{
-			TeldeTia.SetActiveRecursively(instance.items[i].gameObject, false);
+			Utils.SetActiveRecursively(instance.items[i].gameObject, false);
 		}
 	}
 }

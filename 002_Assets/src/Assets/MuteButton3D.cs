@@ -18,7 +18,7 @@ public class MuteButton3D : MonoBehaviour, IFocusHandler
 		SetEnabled(false);
 		if(gfxSoundOff != null)
 		{
-			TeldeTia.SetActiveRecursively(gfxSoundOff.gameObject, false);
+			Utils.SetActiveRecursively(gfxSoundOff.gameObject, false);
 		}
 	}
 	
@@ -49,12 +49,12 @@ public class MuteButton3D : MonoBehaviour, IFocusHandler
 		
 		if(gfxSoundOn != null)
 		{
-			TeldeTia.SetActiveRecursively(gfxSoundOn.gameObject, _enabled);
+			Utils.SetActiveRecursively(gfxSoundOn.gameObject, _enabled);
 		}
 		
 		if(gfxSoundOff != null)
 		{
-			TeldeTia.SetActiveRecursively(gfxSoundOff.gameObject, !_enabled);
+			Utils.SetActiveRecursively(gfxSoundOff.gameObject, !_enabled);
 		}
 	}
 	

@@ -64,7 +64,7 @@ public class SwipeButtons : MonoBehaviour
 
 	private void SetButtonsActive(bool _active)
 	{
-		TeldeTia.SetActiveRecursively(gameObject, _active);
+		Utils.SetActiveRecursively(gameObject, _active);
 		gameObject.SetActive(true);
 	}
 

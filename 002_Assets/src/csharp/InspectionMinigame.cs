@@ -35,9 +35,9 @@ public class InspectionMinigame : MonoBehaviour
 	
 	public void Awake()
 	{
-		TeldeTia.SetActiveRecursively( inspectionPanel.gameObject, false );
-		TeldeTia.SetActiveRecursively( popupWrong.gameObject, false );
-		TeldeTia.SetActiveRecursively( popupCorrect.gameObject, false );
+		Utils.SetActiveRecursively( inspectionPanel.gameObject, false );
+		Utils.SetActiveRecursively( popupWrong.gameObject, false );
+		Utils.SetActiveRecursively( popupCorrect.gameObject, false );
 	}
 	
 	public void Setup( Animal _animal )
@@ -50,7 +50,7 @@ public class InspectionMinigame : MonoBehaviour
 		int health = animal.props.properties.health;
 		if( health > 0 || illness == AnimalIllness.Healed || illness == AnimalIllness.None )
 		{
-			TeldeTia.SetActiveRecursively( inspectionButton.gameObject, false );
+			Utils.SetActiveRecursively( inspectionButton.gameObject, false );
 		}
 		
 		Game.GetDayCycle().SetPause( pauseGame );
@@ -62,9 +62,9 @@ public class InspectionMinigame : MonoBehaviour
 		print ("start inspection");
 		// show inspection panel
 
-		TeldeTia.SetActiveRecursively( propsPanel.gameObject, false );
-		TeldeTia.SetActiveRecursively( inspectionPanel.gameObject, true );
-		TeldeTia.SetActiveRecursively( inspectionButton.gameObject, false );
+		Utils.SetActiveRecursively( propsPanel.gameObject, false );
+		Utils.SetActiveRecursively( inspectionPanel.gameObject, true );
+		Utils.SetActiveRecursively( inspectionButton.gameObject, false );
 		
 		currentCase = GetCase( animal.props.illness );
 		if( currentCase != null )
@@ -155,8 +155,8 @@ public class InspectionMinigame : MonoBehaviour
 	
 	public void OnRetry( EventInfo _info )
 	{
-		TeldeTia.SetActiveRecursively( inspectionPanel.gameObject, true );		
-		TeldeTia.SetActiveRecursively( popupWrong.gameObject, false );
+		Utils.SetActiveRecursively( inspectionPanel.gameObject, true );		
+		Utils.SetActiveRecursively( popupWrong.gameObject, false );
 
 	}
 	#endregion
@@ -164,8 +164,8 @@ public class InspectionMinigame : MonoBehaviour
 	
 	private void ShowPopup( bool _correctAnswer )
 	{
-		TeldeTia.SetActiveRecursively( popupCorrect.gameObject, _correctAnswer );
-		TeldeTia.SetActiveRecursively( popupWrong.gameObject, !_correctAnswer );
-		TeldeTia.SetActiveRecursively( inspectionPanel.gameObject, false );		
+		Utils.SetActiveRecursively( popupCorrect.gameObject, _correctAnswer );
+		Utils.SetActiveRecursively( popupWrong.gameObject, !_correctAnswer );
+		Utils.SetActiveRecursively( inspectionPanel.gameObject, false );		
 	}
 }

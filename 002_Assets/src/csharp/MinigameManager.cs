@@ -67,7 +67,7 @@ public class MinigameManager : MonoBehaviour
 		
 		// hide other ui
 		MenuController menu = Game.GetMenuController();
-		TeldeTia.SetActiveRecursively( menu.uiIngame, false );
+		Utils.SetActiveRecursively( menu.uiIngame, false );
 		MenuController.SetWorldTextsRenderingEnabled( false );
 	}
 	
@@ -79,7 +79,7 @@ public class MinigameManager : MonoBehaviour
 			activeGame = null;
 			
 			MenuController menu = Game.GetMenuController();
-			TeldeTia.SetActiveRecursively( menu.uiIngame, true );
+			Utils.SetActiveRecursively( menu.uiIngame, true );
 			
 			// update ui clock price state
 			menu.uiIngame.BroadcastMessage( "Update" );

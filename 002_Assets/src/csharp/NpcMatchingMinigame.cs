@@ -37,10 +37,10 @@ public class NpcMatchingMinigame : MonoBehaviour
 		npcPortrait.texture = npc.portrait;
 		
 		
-		TeldeTia.SetActiveRecursively( panelNpc.gameObject, true );
-		TeldeTia.SetActiveRecursively( panelAnimal.gameObject, false );
-		TeldeTia.SetActiveRecursively( infoMessage.gameObject, false );
-		TeldeTia.SetActiveRecursively( ignoreButton.gameObject, false );
+		Utils.SetActiveRecursively( panelNpc.gameObject, true );
+		Utils.SetActiveRecursively( panelAnimal.gameObject, false );
+		Utils.SetActiveRecursively( infoMessage.gameObject, false );
+		Utils.SetActiveRecursively( ignoreButton.gameObject, false );
 	}
 	
 	public void Update()
@@ -48,24 +48,24 @@ public class NpcMatchingMinigame : MonoBehaviour
 		Animal animal = GetFocussedAnimal();
 		if( animal == null ) 
 		{
-			TeldeTia.SetActiveRecursively( animalConditionBar.gameObject, false );
-			TeldeTia.SetActiveRecursively( continueButton.gameObject, false );
-			TeldeTia.SetActiveRecursively( panelAnimal.gameObject, false );
-			TeldeTia.SetActiveRecursively( infoMessage.gameObject, true );
-			TeldeTia.SetActiveRecursively( ignoreButton.gameObject, true );
+			Utils.SetActiveRecursively( animalConditionBar.gameObject, false );
+			Utils.SetActiveRecursively( continueButton.gameObject, false );
+			Utils.SetActiveRecursively( panelAnimal.gameObject, false );
+			Utils.SetActiveRecursively( infoMessage.gameObject, true );
+			Utils.SetActiveRecursively( ignoreButton.gameObject, true );
 			return;
 		}
 		
 		// animal is there
-		TeldeTia.SetActiveRecursively( panelAnimal.gameObject, true );
-		TeldeTia.SetActiveRecursively( infoMessage.gameObject, false );
-		TeldeTia.SetActiveRecursively( ignoreButton.gameObject, true );
+		Utils.SetActiveRecursively( panelAnimal.gameObject, true );
+		Utils.SetActiveRecursively( infoMessage.gameObject, false );
+		Utils.SetActiveRecursively( ignoreButton.gameObject, true );
 		
 		// update data
 		float condition = animal.props.GetOverallAnimalCondition();
-		TeldeTia.SetActiveRecursively( animalConditionBar.gameObject, true );
+		Utils.SetActiveRecursively( animalConditionBar.gameObject, true );
 		animalConditionBar.fill = condition;
-		TeldeTia.SetActiveRecursively( continueButton.gameObject, true );
+		Utils.SetActiveRecursively( continueButton.gameObject, true );
 		
 		string nameString = LocaManager.GetString ("PROPS_NAME");
 		string ageString = LocaManager.GetString ("PROPS_AGE");

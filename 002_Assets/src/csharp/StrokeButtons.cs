@@ -26,8 +26,8 @@ public class StrokeButtons : MonoBehaviour
 	{
 		strokeButton.GetComponent<StayInactive>().reallyActive = _visibleStroke;
 		brushButton.GetComponent<StayInactive>().reallyActive = _visibleBrush;
-		TeldeTia.SetActiveRecursively( strokeButton.gameObject, _visibleStroke );
-		TeldeTia.SetActiveRecursively( brushButton.gameObject, _visibleBrush );
+		Utils.SetActiveRecursively( strokeButton.gameObject, _visibleStroke );
+		Utils.SetActiveRecursively( brushButton.gameObject, _visibleBrush );
 		
 		activeThisFrameStroke = false;
 		activeThisFrameBrush = false;

@@ -26,7 +26,7 @@ public class AchievementElement : ScrollableListElement {
         AchievementState state = achievement.CalculateCurrentState();
 
         if(gameObject.activeInHierarchy) {
-            TeldeTia.SetActiveRecursively(gameObject, false);
+            Utils.SetActiveRecursively(gameObject, false);
             gameObject.SetActive(true);
         }
 

@@ -59,7 +59,7 @@ public class Game : MonoBehaviour
 	// Update is called once per frame
 	public void Update () 
 	{
-	    TeldeTia.UpdateFingerPos();	
+	    Utils.UpdateFingerPos();	
 	}
 
     public static SaveData GetSaveData()
@@ -102,7 +102,7 @@ public class Game : MonoBehaviour
         GetDayCycle().gameObject.SetActive(true);
         GetDayCycle().StartCounting();
 
-        TeldeTia.SetActiveRecursively(GetDayCycle().endDayTrigger.gameObject, true);
+        Utils.SetActiveRecursively(GetDayCycle().endDayTrigger.gameObject, true);
 
         AtmoSoundPlayer.SetEnabled(true);
 
@@ -140,7 +140,7 @@ public class Game : MonoBehaviour
         DayCycle dayCycle = GetDayCycle();
         dayCycle.gameObject.SetActive(false);
 
-        TeldeTia.SetActiveRecursively(dayCycle.endDayTrigger.gameObject, false);
+        Utils.SetActiveRecursively(dayCycle.endDayTrigger.gameObject, false);
 
         dayCycle.RemoveNpc();
         Inventory.GetInstance().EnableItems(null);

@@ -106,8 +106,8 @@ public class MenuController : MonoBehaviour
         CameraControl.GetInstance().SkipFade();
         menuCamera.Deactivate(FixedCameraTransition.Fade);
 
-        TeldeTia.SetActiveRecursively(uiMenu, false);
-        TeldeTia.SetActiveRecursively(uiIngame, true);
+        Utils.SetActiveRecursively(uiMenu, false);
+        Utils.SetActiveRecursively(uiIngame, true);
         ResetAnimation(inventory);
 
         gameObject.SetActive(true);
@@ -121,8 +121,8 @@ public class MenuController : MonoBehaviour
         CameraControl.GetInstance().SkipFade();
         menuCamera.Activate(FixedCameraTransition.Fade);
 
-        TeldeTia.SetActiveRecursively(uiMenu, true);
-        TeldeTia.SetActiveRecursively(uiIngame, false);
+        Utils.SetActiveRecursively(uiMenu, true);
+        Utils.SetActiveRecursively(uiIngame, false);
 
         ShowPopup(PopupType.MainMenu);
 
@@ -135,8 +135,8 @@ public class MenuController : MonoBehaviour
     {
         if (_hide)
         {
-            TeldeTia.SetActiveRecursively(uiMenu, false);
-            TeldeTia.SetActiveRecursively(uiIngame, false);
+            Utils.SetActiveRecursively(uiMenu, false);
+            Utils.SetActiveRecursively(uiIngame, false);
 
             if (popup != null)
             {
@@ -145,8 +145,8 @@ public class MenuController : MonoBehaviour
         }
         else
         {
-            TeldeTia.SetActiveRecursively(uiMenu, !isIngame);
-            TeldeTia.SetActiveRecursively(uiIngame, isIngame);
+            Utils.SetActiveRecursively(uiMenu, !isIngame);
+            Utils.SetActiveRecursively(uiIngame, isIngame);
 
             if (popup != null)
             {
@@ -254,7 +254,7 @@ public class MenuController : MonoBehaviour
         // hide menu 
         if (popup.hideIngameMenuWhenOpen)
         {
-            TeldeTia.SetActiveRecursively(uiIngame, false);
+            Utils.SetActiveRecursively(uiIngame, false);
         }
 
         // pause game
@@ -296,7 +296,7 @@ public class MenuController : MonoBehaviour
             // Unhide menu (currently hidden)
             if(instance.popup.hideIngameMenuWhenOpen && instance.isIngame)
             {
-                TeldeTia.SetActiveRecursively(instance.uiIngame, true);
+                Utils.SetActiveRecursively(instance.uiIngame, true);
                 instance.uiIngame.BroadcastMessage("Update");
             }
 

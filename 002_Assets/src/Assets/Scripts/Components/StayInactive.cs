@@ -16,6 +16,6 @@ public class StayInactive : MonoBehaviour
     public void SetReallyActive(bool _active)
     {
         reallyActive = _active;
-        TeldeTia.SetActiveRecursively(gameObject, _active);
+        Utils.SetActiveRecursively(gameObject, _active);
     }
 }

@@ -15,7 +15,7 @@ public class BuyDeco : Achievement
         SaveData sd = Game.GetSaveData();
 
         // calculate total payment
-        int decorations = TeldeTia.GetNumberOfSetBits(sd.decoBitmask);
+        int decorations = Utils.GetNumberOfSetBits(sd.decoBitmask);
         return decorations >= decoAmount;
     }
 

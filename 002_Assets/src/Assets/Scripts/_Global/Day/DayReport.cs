@@ -29,8 +29,8 @@ public class DayReport {
 			
 			SaveData data = Game.GetSaveData();
 	
-			npcMatchedAnimals = TeldeTia.GetIntArraySum(data.npcMatchedAnimalsCount);
-			npcFailedAnimals  = TeldeTia.GetIntArraySum(data.npcFailedAnimalsCount);
+			npcMatchedAnimals = Utils.GetIntArraySum(data.npcMatchedAnimalsCount);
+			npcFailedAnimals  = Utils.GetIntArraySum(data.npcFailedAnimalsCount);
 			
 			int used = Inventory.GetVisibleItemCount();
 			if (used == 0) {

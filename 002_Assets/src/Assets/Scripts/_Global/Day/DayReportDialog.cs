@@ -54,7 +54,7 @@ public class DayReportDialog : MonoBehaviour {
 		float overallRating = (ratingCare + ratingInventory + ratingMatching) / 3.0f; // 0..1
 		float alternative = ((1f - overallRating) * 4f + 1);	// 1..5
 		int percent = Mathf.FloorToInt(alternative);
-		percent = TeldeTia.Limit(1, percent, 5);
+		percent = Utils.Limit(1, percent, 5);
 
 		Debug.LogWarning("DAY RESULT: " + overallRating + "(0..1) result:" + percent + "(5..1)");
 

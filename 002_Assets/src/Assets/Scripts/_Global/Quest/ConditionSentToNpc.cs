@@ -7,6 +7,6 @@ public class ConditionSentToNpc : QuestCondition {
             return false;
         }
 
-        return TeldeTia.GetIntArraySum(data.npcMatchedAnimalsCount) > 0;
+        return Utils.GetIntArraySum(data.npcMatchedAnimalsCount) > 0;
     }
 }

@@ -43,7 +43,7 @@ public class Inventory : MonoBehaviour {
 		SetOpen(open);
 
 		for (int i = 0, iMax = items.Length; i < iMax; i++) {
-			TeldeTia.SetActiveRecursively(items[i].transform.parent.gameObject, true);
+			Utils.SetActiveRecursively(items[i].transform.parent.gameObject, true);
 			items[i].LateUIUpdate();
 		}
 	}
@@ -52,7 +52,7 @@ public class Inventory : MonoBehaviour {
 		for (int i = 0, iMax = items.Length; i < iMax; i++) {
 			Item item = items[i];
 			if (item != null) {
-				TeldeTia.SetActiveRecursively(item.transform.parent.gameObject, false);
+				Utils.SetActiveRecursively(item.transform.parent.gameObject, false);
 			}
 		}
 	}
@@ -102,12 +102,12 @@ public class Inventory : MonoBehaviour {
 			}
 		}
 
-		Debug.Log("GetItemSlots: " + TeldeTia.IntArrayToString(slots));
+		Debug.Log("GetItemSlots: " + Utils.IntArrayToString(slots));
 		return slots;
 	}
 
 	public static void SetItemSlots(int[] slots) {
-		Debug.Log("SetItemSlots: " + TeldeTia.IntArrayToString(slots));
+		Debug.Log("SetItemSlots: " + Utils.IntArrayToString(slots));
 
 		for (int i = 0; i < instance.items.Length; i++) {
 			// deactivate this item for now

@@ -67,7 +67,7 @@ public class Item : MonoBehaviour, IFocusHandler, ILateUIUpdate {
 			}
 
 			if (!model.activeInHierarchy) {
-				TeldeTia.SetActiveRecursively(model, true);
+				Utils.SetActiveRecursively(model, true);
 			}
 			if (modelTrans.position != newPos) {
 				modelTrans.position = newPos;
@@ -77,7 +77,7 @@ public class Item : MonoBehaviour, IFocusHandler, ILateUIUpdate {
 			gfx.enabled = false;
 		} else {
 			if (model.activeInHierarchy) {
-				TeldeTia.SetActiveRecursively(model, false);
+				Utils.SetActiveRecursively(model, false);
 			}
 
 			if (itemState == ItemState.InventoryItem) {
@@ -108,7 +108,7 @@ public class Item : MonoBehaviour, IFocusHandler, ILateUIUpdate {
 	}
 
 	private void SetScreenPosFromFingerPos(Vector2 _fingerPos) {
-		fingerPos = TeldeTia.GetFingerPos();
+		fingerPos = Utils.GetFingerPos();
 		
 		Rect r = new Rect(fingerPos.x, fingerPos.y, 0, 0);
 		r = UIScaleManager.ReverseApplyScaleInfo(r);
@@ -191,7 +191,7 @@ public class Item : MonoBehaviour, IFocusHandler, ILateUIUpdate {
 	}
 	
 	public void OnFingerDown(int _fingerIndex, Vector2 _fingerPos) {
-		Vector2 pos = TeldeTia.GetFingerPos();
+		Vector2 pos = Utils.GetFingerPos();
 		Vector3 posInfo = new Vector3(pos.x, pos.y, 0);
 
 		bool requestFocus = gfx.HitTest(posInfo) && itemState == ItemState.InventoryItem;
@@ -245,7 +245,7 @@ public class Item : MonoBehaviour, IFocusHandler, ILateUIUpdate {
 				SoundPlayer.Instance.Play(ESound.Item_Inventory_In);
 			}
 
-			Vector2 newFingerPos = TeldeTia.GetFingerPos();
+			Vector2 newFingerPos = Utils.GetFingerPos();
 			SetScreenPosFromFingerPos(newFingerPos);
 		}
 	}
@@ -256,7 +256,7 @@ public class Item : MonoBehaviour, IFocusHandler, ILateUIUpdate {
 		}
 
 		if (itemState == ItemState.Dragging) {
-			Vector2 newFingerPos = TeldeTia.GetFingerPos();
+			Vector2 newFingerPos = Utils.GetFingerPos();
 			SetScreenPosFromFingerPos(newFingerPos);
 		}
 	}
@@ -271,7 +271,7 @@ public class Item : MonoBehaviour, IFocusHandler, ILateUIUpdate {
 		}
 		
 		DropZone dropZone;
-		Vector2 newFingerPos = TeldeTia.GetFingerPos();
+		Vector2 newFingerPos = Utils.GetFingerPos();
 		dropZone = Inventory.Get2DDropZoneUnderPoint((int)newFingerPos.x, (int) newFingerPos.y);
 		if (dropZone == null) {
 			GameObject obj = null;

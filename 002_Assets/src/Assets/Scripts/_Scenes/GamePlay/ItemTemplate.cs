@@ -53,11 +53,11 @@ public class Properties
 		attitude+=  _properties.attitude;
 		health  +=  _properties.health;
 		
-		weight =   TeldeTia.Limit(0, weight,   maxValue);
-		furcare =  TeldeTia.Limit(0, furcare,  maxValue);
-		activity = TeldeTia.Limit(0, activity, maxValue);
-		attitude = TeldeTia.Limit(0, attitude, maxValue);
-		health =   TeldeTia.Limit(0, health,   maxValue);
+		weight =   Utils.Limit(0, weight,   maxValue);
+		furcare =  Utils.Limit(0, furcare,  maxValue);
+		activity = Utils.Limit(0, activity, maxValue);
+		attitude = Utils.Limit(0, attitude, maxValue);
+		health =   Utils.Limit(0, health,   maxValue);
 	}
 
 	public override string ToString() {

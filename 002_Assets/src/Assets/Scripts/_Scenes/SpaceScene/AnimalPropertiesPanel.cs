@@ -55,7 +55,7 @@ public class AnimalPropertiesPanel : MonoBehaviour {
 
 		// disable processbar for fur (use an empty textfield maybe, if no furcare needed)
 		if (animal.props.isSmallAnimal) {
-			TeldeTia.SetActiveRecursively(progressBarFurcare.gameObject, false);
+			Utils.SetActiveRecursively(progressBarFurcare.gameObject, false);
 		}
 
 		string illnessLoca = LocaManager.GetString("PROPS_ILLNESS");

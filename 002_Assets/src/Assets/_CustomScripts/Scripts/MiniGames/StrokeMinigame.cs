@@ -54,8 +54,8 @@ public class StrokeMinigame : MonoBehaviour, IFocusHandler {
 
 		CameraControl.GetInstance().SetTarget(this.gameObject);
 
-		TeldeTia.SetActiveRecursively(progressBarBgBrush, strokeWithItem);
-		TeldeTia.SetActiveRecursively(progressBarBgStroke, !strokeWithItem);
+		Utils.SetActiveRecursively(progressBarBgBrush, strokeWithItem);
+		Utils.SetActiveRecursively(progressBarBgStroke, !strokeWithItem);
 
 		ClickBehaviorZoomTo.isEnabled = false;
 		SwipeBehaviorZoomTo.isEnabled = false;

@@ -36,7 +36,7 @@ public class SaveGameList : MonoBehaviour
 		FindEmptySlots();
 
 		GetComponent<UIElement>().position.x -= 1000;
-		TeldeTia.SetActiveRecursively(confirmDeletePopup.gameObject,false);
+		Utils.SetActiveRecursively(confirmDeletePopup.gameObject,false);
 	}
 
 
@@ -65,8 +65,8 @@ public class SaveGameList : MonoBehaviour
 		//generate slots
 		foreach (SaveGameSlot slot in slots)
 		{
-			TeldeTia.SetActiveRecursively(slot.deleteButton.gameObject,!slot.isEmpty);
-			TeldeTia.SetActiveRecursively(slot.stars.transform.parent.gameObject,!slot.isEmpty);
+			Utils.SetActiveRecursively(slot.deleteButton.gameObject,!slot.isEmpty);
+			Utils.SetActiveRecursively(slot.stars.transform.parent.gameObject,!slot.isEmpty);
 			
 
 			UITextField tf = slot.button.gameObject.GetComponentInChildren<UITextField>();
@@ -156,7 +156,7 @@ public class SaveGameList : MonoBehaviour
 
 	void ConfirmDelete()
 	{
-		TeldeTia.SetActiveRecursively(confirmDeletePopup.gameObject,true);
+		Utils.SetActiveRecursively(confirmDeletePopup.gameObject,true);
 		UITextField text = confirmDeletePopup.gameObject.GetComponentInChildren<UITextField>();
 		text.SetLocalizedText("CONFIRM_DELETE");
 
@@ -174,13 +174,13 @@ public class SaveGameList : MonoBehaviour
 
 	void ClosePopup(EventInfo _info)
 	{
-		TeldeTia.SetActiveRecursively(confirmDeletePopup.gameObject,false);
+		Utils.SetActiveRecursively(confirmDeletePopup.gameObject,false);
 		SetPanelActive(true);
 	}
 
 	public void OnReallyDeleteSavegame(EventInfo _info)
 	{
-		TeldeTia.SetActiveRecursively(confirmDeletePopup.gameObject,false);
+		Utils.SetActiveRecursively(confirmDeletePopup.gameObject,false);
 
 		Debug.LogWarning("delete savegame: " + markedForDeletion.fileName);
 		SaveGameManager.DeleteSaveGame(markedForDeletion.fileName);

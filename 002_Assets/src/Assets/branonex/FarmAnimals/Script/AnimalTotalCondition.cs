@@ -48,7 +48,7 @@ public class AnimalTotalCondition : MonoBehaviour {
 
         float val = box.GetAnimal().props.GetOverallAnimalCondition();
         bar.fill = val;
-        TeldeTia.SetActiveRecursively(bar.gameObject, true);
+        Utils.SetActiveRecursively(bar.gameObject, true);
 
         if(val != lastValue && lastValue >= 0) {
             ShowParticle(box.GetAnimal().transform);
@@ -58,7 +58,7 @@ public class AnimalTotalCondition : MonoBehaviour {
     }
 
     private void Hide() {
-        TeldeTia.SetActiveRecursively(bar.gameObject, false);
+        Utils.SetActiveRecursively(bar.gameObject, false);
         lastValue = -1;
     }
 

@@ -43,7 +43,7 @@ public class FullscreenRect : MonoBehaviour
 	
 	protected void LateUpdate()
     {
-        if(TeldeTia.AreColorsEqual(color, currentColor) == false)
+        if(Utils.AreColorsEqual(color, currentColor) == false)
         {
             ApplyColor();
         }

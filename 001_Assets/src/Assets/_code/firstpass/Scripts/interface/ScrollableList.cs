@@ -8,7 +8,7 @@ public abstract class ScrollableListElement : MonoBehaviour
 	
     public virtual void SetVisible(bool _visible)
     {
-        TeldeTia.SetActiveRecursively(gameObject, _visible);
+        Utils.SetActiveRecursively(gameObject, _visible);
     }
 }
 
@@ -80,7 +80,7 @@ public class ScrollableList : MonoBehaviour
     protected void ClearList()
     {
         buttons.Clear();
-        TeldeTia.DestroyChildren(container.transform);
+        Utils.DestroyChildren(container.transform);
     }
 
     private void OnDragMove(int _fingerIndex, Vector2 _fingerPos, Vector2 _delta)

@@ -6,7 +6,7 @@ using UnityEngine;
 
 #pragma warning disable
 
-public class TeldeTia : MonoBehaviour {
+public class Utils : MonoBehaviour {
 	private static Vector2 fingerPos = new Vector2(0,0);
 	
 	// Calculation functions
