@@ -233,8 +233,7 @@ public class CameraMove : MonoBehaviour, IFocusHandler {
 
 	private float UpdateZoomPercent() {
 		Transform target = camControl.moveTarget.gameObject.transform;
-		float temp = ((target.position.y - minHeight)/(maxHeight - minHeight));
-		return temp;
+		return (target.position.y - minHeight)/(maxHeight - minHeight);
 	}
 
 	public float GetZoomPercent() {

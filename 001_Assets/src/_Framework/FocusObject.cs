@@ -16,13 +16,6 @@ public sealed class FocusObject {
   public int zIndex;
 
   public override string ToString () {
-    return string.Concat (new object[] {
-      "FocusObject: ",
-      component,
-      " priority=",
-      priority,
-      " zIndex=",
-      zIndex
-    });
+    return "FocusObject: " + component + " priority=" + priority + " zIndex=" + zIndex;
   }
 }

@@ -13,7 +13,7 @@ public class Utils : MonoBehaviour {
 	public static string IntToBinaryString ( int _num ) {
 		string binString = string.Empty;
 		for (int i = 31; i >= 0 ; i--) {
-			binString += (_num & (1 << (i & 0x1f)) ) != 0 ? "1" : "0";
+			binString += (_num & (1 << i)) != 0 ? "1" : "0";
 		}
 		
 		return binString;
@@ -23,7 +23,7 @@ public class Utils : MonoBehaviour {
 		int count = 0;
 		
 		for (int i = 31; i >= 0 ; i--) {
-			count += (_num & (1 << (i & 0x1f))) != 0 ? 1 : 0;
+			count += (_num & (1 << i)) != 0 ? 1 : 0;
 		}
 		
 		return count;
