@@ -36,11 +36,11 @@ public class Highlight : MonoBehaviour {
       screenPoint.z = 0;
       
     float distance = Vector3.Distance(screenPoint, center);
-    float camera = camControl.GetOverviewFactor();
-    intensity = distanceRange/distance * camera;
+    float overviewFactor = camControl.GetOverviewFactor();
+    intensity = distanceRange/distance * overviewFactor;
     // HACK
     if (invertOverviewCameraAlphaMultiplier){
-      intensity = 1 - camera;
+      intensity = 1 - overviewFactor;
       if (distance > distanceRange)
         intensity = 0;
     }

@@ -188,10 +188,10 @@ namespace CrossPromo {
 						CrossPromo.OnFacebook();
 				}
 			} else if(state == State.full && !popup.IsActive() && lockCounter <= 0f) {
-				var uiBanner = _obj.GetComponent<CrossPromoBanner>();
+				var banner = _obj.GetComponent<CrossPromoBanner>();
 
-				if(uiBanner != null) {
-					selectedLink = uiBanner.link;
+				if(banner != null) {
+					selectedLink = banner.link;
 
 					if(options.parentalMode)
 						popup.Show(selectedLink);

@@ -496,7 +496,7 @@ namespace Store {
         }
 
         public static bool UpdateBundles(string _sortID, bool _freshBought) {
-            IapItem specialolder = null;
+            IapItem specialOffer = null;
 
             Debug.Log("IngameStore: UpdateBundles");
 
@@ -505,7 +505,7 @@ namespace Store {
                     TimeSpan time = instance.items[i].GetTimeLeft(DateTime.Now - instance.timeFirstStart);
                     if (time > TimeSpan.MinValue && time < TimeSpan.MaxValue) {
                         if (instance.items[i].id.Equals(_sortID)) {
-                            specialolder = instance.items[i];
+                            specialOffer = instance.items[i];
                         }
                     }
                 }
