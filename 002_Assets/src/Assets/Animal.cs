@@ -61,7 +61,7 @@ public class Animal : MonoBehaviour
 		{
 			target.MoveInBox();
 		}
-		follower.target = target as TargetObject;
+		follower.target = target;
 	}
 
 	public void UseItem(Item _item)

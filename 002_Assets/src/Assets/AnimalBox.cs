@@ -99,8 +99,7 @@ public class AnimalBox : MonoBehaviour
 	
 	private AnimalTarget GetRandomTarget()
 	{
-		int num = Random.Range(0, targets.Count);
-		return targets[num];
+		return targets[Random.Range(0, targets.Count)];
 	}
 	
 	public AnimalTarget GetNewTarget(AnimalTarget _currentTarget)

@@ -134,7 +134,7 @@ public class DogPlayMinigame : MonoBehaviour
 		if( follower != null )
 		{
 			AnimalBox animalBox = closestAnimal.GetBox();
-			AnimalTarget outdoorTarget = ( AnimalTarget ) animalBox.GetTargetByType( AnimalTargetType.Outdoor );
+			AnimalTarget outdoorTarget = animalBox.GetTargetByType( AnimalTargetType.Outdoor );
 			follower.target = outdoorTarget;
 		}
 		

@@ -48,7 +48,7 @@ public class Game : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        HUDFPS fps = FindObjectOfType<HUDFPS>() as HUDFPS;
+        HUDFPS fps = FindObjectOfType<HUDFPS>();
         fps.enabled = false;
 
         Application.targetFrameRate = 60;

@@ -43,7 +43,7 @@ public class CreateRandomAnimals : MonoBehaviour {
 		for (int i = 0; i < numToRemove; i++) {
 			
 			int index = Random.Range(0, possibleBoxes.Count);
-			Game.GetAnimalFactory().CreateRandomAnimalByType((AnimalType)possibleBoxes[index], true);
+			Game.GetAnimalFactory().CreateRandomAnimalByType(possibleBoxes[index], true);
 			possibleBoxes.RemoveAt(index);
 		}
 	}
