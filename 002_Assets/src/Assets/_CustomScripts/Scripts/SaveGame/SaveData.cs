@@ -25,8 +25,8 @@ public class SaveData : ISaveGame
 	public float time;
 	public float npcTimeout;
 	
-	public int[] npcMatchedAnimalsCount = new int[16];
-	public int[] npcFailedAnimalsCount = new int[16];
+	public int[] npcMatchedAnimalsCount = new int[(int)AnimalType.COUNT];
+	public int[] npcFailedAnimalsCount = new int[(int)AnimalType.COUNT];
 
 	public int maxAnimalId;
 	[XmlArrayItem("animal")]
@@ -100,20 +100,20 @@ public class SaveData : ISaveGame
 			}
 		}
 
-		if (npcMatchedAnimalsCount == null || npcMatchedAnimalsCount.Length == 0 || npcMatchedAnimalsCount.Length < 16)
+		if (npcMatchedAnimalsCount == null || npcMatchedAnimalsCount.Length == 0 || npcMatchedAnimalsCount.Length < (int)AnimalType.COUNT)
 		{
 			UnityEngine.Debug.Log("savegame migration: npcMatchedAnimalsCount");
-			int[] a = new int[16];
+			int[] a = new int[(int)AnimalType.COUNT];
 			for (int i=0 ; npcMatchedAnimalsCount != null && i<npcMatchedAnimalsCount.Length ; i++)
 				a[i] = npcMatchedAnimalsCount[i];
 
 			npcMatchedAnimalsCount = a;
 		}
 
-		if (npcFailedAnimalsCount == null || npcFailedAnimalsCount.Length == 0 || npcFailedAnimalsCount.Length < 16)
+		if (npcFailedAnimalsCount == null || npcFailedAnimalsCount.Length == 0 || npcFailedAnimalsCount.Length < (int)AnimalType.COUNT)
 		{
 			UnityEngine.Debug.Log("savegame migration: npcFailedAnimalsCount");
-			int[] a = new int[16];
+			int[] a = new int[(int)AnimalType.COUNT];
 			for (int i=0 ; npcFailedAnimalsCount != null && i<npcFailedAnimalsCount.Length ; i++)
 				a[i] = npcFailedAnimalsCount[i];
 
@@ -143,7 +143,7 @@ public class SaveData : ISaveGame
 		if (questId > 0)
 		{
 			UnityEngine.Debug.LogWarning("skipping tutorial because the user has already played parts of the old quest system");
-			tutorialQuestId = 22;
+			tutorialQuestId = PetworldTutorial.lastQuest;
 			tutorialQuestState = QuestState.New;
 			questId = 0;
 		}
