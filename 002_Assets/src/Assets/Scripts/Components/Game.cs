@@ -111,7 +111,7 @@ public class Game : MonoBehaviour
         instance.tutorial.SetQuestActive(GetSaveData().tutorialQuestId, GetSaveData().tutorialQuestState);
 
         UpdateInventoryItems();
-        instance.ingameStoreButton.Test(Game.GetTutorial().IsActive());
+        instance.ingameStoreButton.UpdateVisibility(Game.GetTutorial().IsActive());
         Gift.UpdateGifts();
 
         IngameStore.NotifyIAPs(false);
@@ -339,7 +339,7 @@ public class Game : MonoBehaviour
 
     public static void SetIngameStoreButton(bool _tutorialActive)
     {
-        instance.ingameStoreButton.Test(_tutorialActive);
+        instance.ingameStoreButton.UpdateVisibility(_tutorialActive);
     }
     #endregion
 

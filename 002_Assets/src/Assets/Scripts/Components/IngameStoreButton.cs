@@ -5,16 +5,16 @@ public class IngameStoreButton : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-        Test(Game.GetTutorial().IsActive());
+        UpdateVisibility(Game.GetTutorial().IsActive());
 	}
 
-    public void Test(bool _tutorialActive)
+    public void UpdateVisibility(bool _tutorialActive)
     {
         gameObject.SetActive(!_tutorialActive && Store.IngameStore.numItemsAvailable > 0);
     }
 
     public void OnEnable()
     {
-        Test(Game.GetTutorial().IsActive());
+        UpdateVisibility(Game.GetTutorial().IsActive());
     }
 }

@@ -52,13 +52,13 @@ public class DayReportDialog : MonoBehaviour {
 	private string GetOverallRatingString () {
 
 		float overallRating = (ratingCare + ratingInventory + ratingMatching) / 3.0f; // 0..1
-		float alternative = ((1f - overallRating) * 4f + 1);	// 1..5
-		int percent = Mathf.FloorToInt(alternative);
-		percent = Utils.Limit(1, percent, 5);
+		float gradeValue = ((1f - overallRating) * 4f + 1);	// 1..5
+		int grade = Mathf.FloorToInt(gradeValue);
+		grade = Utils.Limit(1, grade, 5);
 
-		Debug.LogWarning("DAY RESULT: " + overallRating + "(0..1) result:" + percent + "(5..1)");
+		Debug.LogWarning("DAY RESULT: " + overallRating + "(0..1) result:" + grade + "(5..1)");
 
-		return LocaManager.GetString("BRIEFING_END_"+percent);
+		return LocaManager.GetString("BRIEFING_END_"+grade);
 	}
 
 	private string GetNewAnimalsString () {

@@ -80,9 +80,9 @@ public class NpcManager : MonoBehaviour {
 		}
 	}
 
-	private static void SetNpc (int _npcIndex) {
+	private static void SetNpc (int _npcId) {
 		
-		Npc npc = GetNpc(_npcIndex);
+		Npc npc = GetNpc(_npcId);
 
 		Texture2D tex = npc.portrait;
 		if (instance.npcButton != null) {

@@ -169,8 +169,8 @@ public class Inventory : MonoBehaviour {
 
 		bool overviewFactorChanged = lastOverviewFactor != overviewFactor;
 		if (overviewFactorChanged) {
-			bool open = overviewFactor > lastOverviewFactor;
-			SetOpen(!open);
+			bool movingToOverview = overviewFactor > lastOverviewFactor;
+			SetOpen(!movingToOverview);
 		}
 
 		lastOverviewFactor = overviewFactor;

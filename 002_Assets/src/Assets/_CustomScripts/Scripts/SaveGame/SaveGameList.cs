@@ -43,15 +43,15 @@ public class SaveGameList : MonoBehaviour
 	void FindEmptySlots()
 	{
 		//find out if a save has to be made
-		int numEmptySlots = 0;
+		int numUsedSlots = 0;
 		foreach (SaveGameSlot slot in slots)
 		{
 			slot.isEmpty = !SaveGameManager.DoesFileExist(slot.fileName);
 			if (!slot.isEmpty)
-				numEmptySlots++;
+				numUsedSlots++;
 		}
 
-		if (numEmptySlots == 0)
+		if (numUsedSlots == 0)
 		{
 			CreateNewGame(slots[0]);
 			return;
