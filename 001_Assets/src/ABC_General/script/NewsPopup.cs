@@ -11,12 +11,12 @@ public class NewsPopup : MonoBehaviour
 
     public bool Show(OnNewPopupHideDelegate _callback)
     {
-        int num = 0;
+        int timesShown = 0;
         if (PlayerPrefs.HasKey(id))
         {
-            num = PlayerPrefs.GetInt(id);
+            timesShown = PlayerPrefs.GetInt(id);
         }
-        show = (num < showCount);            
+        show = (timesShown < showCount);            
 
         if (show)
         {
@@ -24,7 +24,7 @@ public class NewsPopup : MonoBehaviour
             gameObject.SetActive(true);
             callback = _callback;
             _animator.SetTrigger("show");
-            PlayerPrefs.SetInt(id, ++num);
+            PlayerPrefs.SetInt(id, ++timesShown);
             return true;
         }
         return false;
