@@ -43,14 +43,14 @@ public class StoreReadCounter : MonoBehaviour
 
     public void UpdateCounterValue()
     {
-        int num = Store.IngameStore.numItemsAvailable;
+        int available = Store.IngameStore.numItemsAvailable;
         
-        if (num == count)
+        if (available == count)
         {
             return;
         }
         
-        count = num;
+        count = available;
 
         txt.SetText(count.ToString());
         
